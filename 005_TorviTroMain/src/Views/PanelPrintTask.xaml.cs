@@ -1,0 +1,24 @@
+using System.Windows.Controls;
+using TorviTro.Main.Views.Table;
+
+namespace TorviTro.Main.Views
+{
+    public partial class PanelPrintTask
+    {
+        public PanelPrintTask()
+        {
+            InitializeComponent();
+            Init();
+        }
+
+        /// <summary>
+        /// Runs after InitializeComponent, so PanelContent exists when the print task table is
+        /// added to it.
+        /// </summary>
+        private void Init()
+        {
+            Grid currentContainer = PanelContent;
+            currentContainer.Children.Add(new TablePrintTask().GetUserControl());
+        }
+    }
+}
