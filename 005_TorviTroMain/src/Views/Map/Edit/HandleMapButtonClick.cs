@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using TorviTroMap.Find;
 using TorviTro.Main.Views.Map.Controllers.Beans;
 using TorviTroMap.Common.Items.Node;
 using TorviTroMap.Common.Items.Link;

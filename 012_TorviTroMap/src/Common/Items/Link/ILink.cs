@@ -1,0 +1,9 @@
+namespace TorviTroMap.Common.Items.Link
+{
+    /// <summary>
+    /// 连线图元
+    /// </summary>
+    public interface ILink
+    {
+    }
+}
