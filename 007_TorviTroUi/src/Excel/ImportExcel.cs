@@ -16,7 +16,7 @@ namespace TorviTro.Ui.Excel
     public class ImportExcel
     {
         /// <summary>
-        /// Holds the most recently parsed DataSet; it is assigned on the worker thread.
+        /// Holds the most recently parsed DataSet; it is assigned by SimpleWorkHandler.
         /// </summary>
         private DataSet data;
         private static ImportExcel _instance;
@@ -27,7 +27,7 @@ namespace TorviTro.Ui.Excel
         }
 
         /// <summary>
-        ///     导入数据异步
+        ///     导入数据进度
         /// </summary>
         private BackgroundWorker _worker = null;
 
@@ -58,7 +58,8 @@ namespace TorviTro.Ui.Excel
                     _worker.ProgressChanged += WorkerProgressChanged;
                     _worker.WorkerReportsProgress = true;
 
-                    _worker.RunWorkerAsync(filePathParams);
+                    // 在当前线程读完文件，再返回读到的数据
+                    SimpleWorkHandler(_worker, new DoWorkEventArgs(filePathParams));
                     return data;
                 }
             }
@@ -243,7 +244,7 @@ namespace TorviTro.Ui.Excel
                         // Plain comma split, so quoted fields that contain commas are split as
                         // well.
                         string[] parts = line.Split(',');
-                        if (data != null)
+                        if (fields != null)
                         {
                             // The first handled line supplies the column names.
                             if (index == 0)

@@ -21,22 +21,22 @@ namespace TorviTroCommon.Common.Common
         }
 
         /// <summary>
-        /// 在UI线程上执行：isSync为true时等待执行完（已在UI线程上则直接执行），为false时排队后立即返回；
+        /// 在UI线程上执行：isAsync为true时排队后立即返回，为false时等待执行完（已在UI线程上则直接执行）；
         /// 没有UI线程上下文时（如测试中）直接执行
         /// </summary>
-        public static void OnUiThread(Action action, bool isSync = true)
+        public static void OnUiThread(Action action, bool isAsync = true)
         {
-            if (_context == null || (isSync && Thread.CurrentThread.ManagedThreadId == _uiThreadId))
+            if (_context == null || (!isAsync && Thread.CurrentThread.ManagedThreadId == _uiThreadId))
             {
                 action();
             }
-            else if (isSync)
+            else if (isAsync)
             {
-                _context.Send(state => action(), null);
+                _context.Post(state => action(), null);
             }
             else
             {
-                _context.Post(state => action(), null);
+                _context.Send(state => action(), null);
             }
         }
     }

@@ -61,7 +61,7 @@ namespace TorviTro.Main.Views.Table
             };
             // Calling Init again replaces _table, so any control returned earlier is no longer the
             // current one.
-            _table = new PanelTable("打印机配置", this, DaoPrintConfig.Instance, dictionary);
+            _table = new PanelTable("打印机配置", this, DaoPrintConfig.Instance, dictionary, true, true);
         }
 
         public override UserControl GetUserControl()

@@ -7,6 +7,7 @@ using TorviTro.Ui.DataGrid.Bean;
 using TorviTro.Ui.Tables.Bean;
 using TorviTro.Ui.Tables.Http;
 using TorviTro.Ui.Tables.Table;
+using ITable = TorviTro.Ui.Tables.Table.ITable;
 
 namespace TorviTro.Ui.Tables.Base
 {

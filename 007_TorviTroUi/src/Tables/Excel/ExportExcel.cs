@@ -13,7 +13,7 @@ using TorviTro.Ui.DataGrid.Bean;
 using TorviTro.Ui.Tables.Base;
 using TorviTro.Ui.Tables.Bean;
 using TorviTro.Ui.Tables.Table;
-using TorviTro.Ui.Utils;
+using ITable = TorviTro.Ui.Tables.Table.ITable;
 
 namespace TorviTro.Ui.Tables.Excel
 {
@@ -279,8 +279,8 @@ namespace TorviTro.Ui.Tables.Excel
 
         /// <summary>
         /// Returns false when the dialog is cancelled or no file name is given. The export itself
-        /// runs on the background worker, and the result is read from rowCount, the value stored by
-        /// a WriteExcel run on that worker.
+        /// runs through worker_DoWork on the calling thread, and the result is read from rowCount,
+        /// the value stored by that WriteExcel run.
         /// </summary>
         public bool ExcelExport(SaveFileDialog saveFile, List<Dictionary<string, object>> dataTable, string fileName, ITable table, Dictionary<string, TableParams> fields)
         {
@@ -311,8 +311,8 @@ namespace TorviTro.Ui.Tables.Excel
                 p.FilePath = FilePath;
                 p.Table = table;
                 p.Fields = fields;
-                worker.RunWorkerAsync(p);
-                // rowCount is set only in worker_DoWork.
+                // Runs the export on this thread, so rowCount holds this export's count.
+                worker_DoWork(worker, new DoWorkEventArgs(p));
                 if (rowCount > 0)
                 {
                     isSuccess = true;

@@ -380,10 +380,10 @@ namespace TorviTro.Ui.Tables.Table
                                 var beginVal = dateTimePicker.SelectedDateTime?.ToString("yyyy-MM-dd HH:mm:ss");
                                 if (!string.IsNullOrEmpty(beginVal))
                                 {
-                                    // Replace strips every occurrence, so "TimecreatedBegin"
-                                    // becomes "created". A field key that itself contains "Time",
-                                    // "Begin" or "End" would be cut down as well.
-                                    var beginKey = dateTimePicker.Name.Replace("Begin", "").Replace("Time", "");
+                                    // The "Time" prefix is cut off after the suffix, so
+                                    // "TimecreateTimeBegin" gives the field key "createTime". A key
+                                    // that itself contains "Begin" or "End" would be cut down as well.
+                                    var beginKey = dateTimePicker.Name.Replace("Begin", "").Substring("Time".Length);
                                     if (!maps.ContainsKey(beginKey))
                                     {
                                         maps.Add(beginKey, new ParamBean(null) {type = ParamTypes.Date});
@@ -407,7 +407,7 @@ namespace TorviTro.Ui.Tables.Table
                                 var endVal = dateTimePicker.SelectedDateTime?.ToString("yyyy-MM-dd HH:mm:ss");
                                 if (!string.IsNullOrEmpty(endVal))
                                 {
-                                    var endKey = dateTimePicker.Name.Replace("End", "").Replace("Time", "");
+                                    var endKey = dateTimePicker.Name.Replace("End", "").Substring("Time".Length);
                                     if (!maps.ContainsKey(endKey))
                                     {
                                         maps.Add(endKey, new ParamBean(null) {type = ParamTypes.Date});
