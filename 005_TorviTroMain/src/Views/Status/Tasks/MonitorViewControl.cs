@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using TorviTro.Main.Views.Status.Server;
 using TorviTroCommon.Common.Common;
 using TorviTroCommon.Common.Log;
-using WelleDex.Services.NetClient.Eargs;
+using WelleDex.Services.NetServer.Eargs;
 using WelleDex.Services.NetClient.Tools;
 using System;
 using System.Collections.Generic;
