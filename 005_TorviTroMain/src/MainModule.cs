@@ -4,6 +4,8 @@ using Prism.Modularity;
 using Prism.Regions;
 using TorviTro.Core.Constant;
 using TorviTro.Main.Views;
+using TorviTro.Main.Views.Status.Tasks;
+using TorviTro.Net.Tcp;
 
 namespace TorviTro.Main
 {
@@ -25,6 +27,10 @@ namespace TorviTro.Main
             // Prism calls this after RegisterTypes, so "Overview" is registered by then; the
             // string must match the view's type name.
             _regionManager.RequestNavigate(RegionNames.MainTabRegion, "Overview");
+
+            // 节点消息（SystemInfo、PrintStatus、Notify）交给 MonitorViewControl，并开始定时查询
+            NetClientUtil.Instance.GetJsonFactory()?.GetClient(NetClientUtil.ClientName)?.AddRecvEvent(MonitorViewControl.Instance.JsonClientHandler);
+            MapTaskManager.Instance.Init();
         }
 
         public void RegisterTypes(IContainerRegistry containerRegistry)

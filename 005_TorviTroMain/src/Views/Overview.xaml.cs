@@ -5,7 +5,7 @@ namespace TorviTro.Main.Views
     public partial class Overview : UserControl
     {
         /// <summary>
-        /// Empty view that MainModule opens first in the main tab region.
+        /// View that MainModule opens first in the main tab region; it shows About.
         /// </summary>
         public Overview()
         {

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Controls;
+using HandyControl.Controls;
 using HandyControl.Data;
 
 namespace TorviTro.Main.Views
@@ -45,6 +46,9 @@ namespace TorviTro.Main.Views
 
         private void FilterItems()
         {
+            // 只显示标题包含搜索关键字的菜单项，关键字为空时全部显示
+            MenuNavigation.Items.Filter = item => string.IsNullOrEmpty(_searchKey)
+                || (item as SideMenuItem)?.Header?.ToString()?.Contains(_searchKey) == true;
         }
     }
 }

@@ -5,7 +5,7 @@ namespace TorviTro.Main.Views
     public partial class PanelTest : UserControl
     {
         /// <summary>
-        /// Empty navigation target registered by MainModule.
+        /// Navigation target registered by MainModule; it shows About.
         /// </summary>
         public PanelTest()
         {

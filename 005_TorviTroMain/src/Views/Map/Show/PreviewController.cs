@@ -8,7 +8,6 @@ using System.Windows.Shapes;
 using TorviTro.Main.Views.Map.Controllers;
 using TorviTro.Main.Views.Map.Controllers.Beans;
 using TorviTro.Main.Views.Map.Controllers.Shapes;
-using TorviTro.Main.Views.Map.Show.TemplateDesign;
 using TorviTroMap.Common;
 using TorviTroMap.Common.Items;
 using TorviTroMap.Common.Items.Node;
