@@ -153,7 +153,7 @@ namespace TorviTro.Login.ViewModels
                     {
                         { "Username", Username }
                     };
-                    _region.RequestNavigate(RegionNames.ContentRegion, "PanelScan", parameters);
+                    _region.RequestNavigate(RegionNames.ContentRegion, "PanelMain", parameters);
                 }
                 else
                 {

@@ -1,6 +1,3 @@
-using TorviTro.Core.Interface;
-using TorviTro.Core.Util;
-
 namespace TorviTro.Login.Common.Config
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using TorviTro.Core.Manager;
 using TorviTro.Scan.Common.Message;
 
 namespace TorviTro.Login.Service.Impl
