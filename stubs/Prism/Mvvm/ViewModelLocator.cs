@@ -39,9 +39,7 @@ namespace Prism.Mvvm
         private static Type GetViewModelType(Type viewType)
         {
             if (Registered.TryGetValue(viewType.ToString(), out var registered)) return registered;
-            var name = viewType.FullName.Replace(".Views.", ".ViewModels.");
-            name += name.EndsWith("View") ? "Model" : "ViewModel";
-            return viewType.Assembly.GetType(name);
+            return viewType.Assembly.GetType(viewType.FullName.Replace(".Views.", ".ViewModels.") + "ViewModel");
         }
     }
 }
