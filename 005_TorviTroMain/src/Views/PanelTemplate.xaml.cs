@@ -42,6 +42,8 @@ namespace TorviTro.Main.Views
         {
             // 1. 图控器数据初始化
             _mapController = new ShapesController(MvContainer);
+            // The designer starts in Selected mode, which allows deleting.
+            _mapController.IsDelete = true;
             // The canvas and its controller refer to each other, and both are set before any event
             // is hooked up.
             MvContainer.Controller = _mapController;

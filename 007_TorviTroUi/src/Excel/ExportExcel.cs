@@ -12,7 +12,7 @@ namespace TorviTro.Ui.Excel
 {
     /// <summary>
     /// Writes dictionary rows to an Excel 97-2003 (.xls) workbook; ExcelExport and
-    /// ExcelExportByPath run it on the BackgroundWorker.
+    /// ExcelExportByPath run it through worker_DoWork on the calling thread.
     /// </summary>
     public class ExportExcel
     {
@@ -222,7 +222,6 @@ namespace TorviTro.Ui.Excel
 
         /// <summary>
         /// Returns false if dataTable is null, the dialog is cancelled or the chosen name is empty.
-        /// RunWorkerAsync throws if an earlier export on this instance is still running.
         /// </summary>
         public bool ExcelExport(SaveFileDialog saveFile, List<Dictionary<string, object>> dataTable, string fileName,
             Dictionary<string, DataGridBean> fields)
@@ -245,7 +244,7 @@ namespace TorviTro.Ui.Excel
                 Path = saveFile.FileName,
                 Filter = fields,
             };
-            Worker.RunWorkerAsync(args);
+            worker_DoWork(Worker, new DoWorkEventArgs(args));
             if (_rowCount > 0)
             {
                 results = true;
@@ -267,7 +266,7 @@ namespace TorviTro.Ui.Excel
                 Filter = fields,
             };
             
-            Worker.RunWorkerAsync(args);
+            worker_DoWork(Worker, new DoWorkEventArgs(args));
             if (_rowCount > 0)
             {
                 results = true;

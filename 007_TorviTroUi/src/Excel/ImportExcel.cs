@@ -75,6 +75,7 @@ namespace TorviTro.Ui.Excel
         /// </summary>
         private void SimpleWorkHandler(object sender, DoWorkEventArgs e)
         {
+            data = null;
             try
             {
                 // An argument that is not ImportParams throws here and is swallowed by the catch
@@ -98,7 +99,7 @@ namespace TorviTro.Ui.Excel
                 string tableName = Path.GetFileNameWithoutExtension(filePath);
                 DataSet ds = null;
                 // The extension check is case-sensitive, so ".XLS" matches neither branch and data
-                // is left unchanged.
+                // stays null.
                 if (extension == ".xls" || extension == ".xlsx")
                 {
                     ds = AnalyzeExcel(filePath);
@@ -130,18 +131,19 @@ namespace TorviTro.Ui.Excel
         /// <returns></returns>
         private DataSet AnalyzeExcel(string filePath)
         {
-            HSSFWorkbook workbook = null;
+            IWorkbook workbook = null;
             DataSet ds = new DataSet();
             try
             {
                 using (FileStream filestream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    workbook = new HSSFWorkbook(filestream);
+                    // HSSF for .xls, XSSF for .xlsx
+                    workbook = WorkbookFactory.Create(filestream);
                 }
             }
             catch (Exception exception)
             {
-                // Rethrown to SimpleWorkHandler's catch, which leaves data unchanged.
+                // Rethrown to SimpleWorkHandler's catch, which leaves data null.
                 throw exception;
             }
 
@@ -155,7 +157,7 @@ namespace TorviTro.Ui.Excel
                 List<int> columnsNumber = new List<int>();
                 while (rows.MoveNext())
                 {
-                    HSSFRow row = (HSSFRow) rows.Current;
+                    IRow row = (IRow) rows.Current;
                     DataRow newRow = pTable.NewRow();
                     if (row != null)
                     {

@@ -7,7 +7,8 @@ using System.Windows.Controls;
 namespace HandyControl.Controls
 {
     /// <summary>
-    /// Shows content over the active window, which stays disabled until the dialog closes. Show returns at once;
+    /// Shows content over the active window, which stays disabled until the dialog closes; it has no title bar and
+    /// no close box. Show returns at once;
     /// Close may be called from any thread. The token names no other host here.
     /// </summary>
     public class Dialog : ContentControl
@@ -23,7 +24,7 @@ namespace HandyControl.Controls
             var window = new Window
             {
                 Content = dialog, SizeToContent = SizeToContent.WidthAndHeight, ResizeMode = ResizeMode.NoResize,
-                ShowInTaskbar = false, WindowStyle = WindowStyle.ToolWindow, WindowStartupLocation = WindowStartupLocation.CenterScreen
+                ShowInTaskbar = false, WindowStyle = WindowStyle.None, WindowStartupLocation = WindowStartupLocation.CenterScreen
             };
             if (owner != null && owner.IsVisible)
             {

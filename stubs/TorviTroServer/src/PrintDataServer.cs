@@ -16,9 +16,6 @@ namespace TorviTroServer
 {
     public class PrintDataServer
     {
-        // Keys of a request that are not search conditions
-        private static readonly string[] Reserved = { "current", "size", "keywords", "keyword", "page", "token" };
-
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, Table> _tables = new Dictionary<string, Table>();
 
@@ -244,7 +241,7 @@ namespace TorviTroServer
         private static List<JObject> Filter(Table table, JObject param)
         {
             IEnumerable<JObject> rows = table.Rows;
-            var keywords = (param["keywords"] ?? param["keyword"])?.ToString();
+            var keywords = param["keywords"]?.ToString();
             if (!string.IsNullOrEmpty(keywords))
             {
                 rows = rows.Where(row => row.Properties().Any(p => Has(p.Value, keywords)));
@@ -262,27 +259,14 @@ namespace TorviTroServer
         }
 
         /// <summary>
-        /// Conditions stand at the top of the request or in a nested map (such as "conditions"), each a
-        /// plain value or a ParamBean {value, type}; empty values set no condition.
+        /// The request's "conditions" map, each a ParamBean {value, type}; empty values set no condition.
         /// </summary>
         private static IEnumerable<KeyValuePair<string, JToken>> Conditions(JObject param)
         {
-            foreach (var p in param.Properties().Where(p => !Reserved.Contains(p.Name)))
+            foreach (var p in (param["conditions"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
             {
-                var value = p.Value;
-                if (value is JObject o && !o.ContainsKey("value") && !IsDateBean(o))
-                {
-                    foreach (var nested in Conditions(o))
-                    {
-                        yield return nested;
-                    }
-                    continue;
-                }
-                if (value is JObject bean && bean.ContainsKey("value"))
-                {
-                    value = bean["value"];
-                }
-                if (value.Type == JTokenType.Null || value.ToString().Length == 0 || (value is JArray a && a.Count == 0))
+                var value = (p.Value as JObject)?["value"];
+                if (value == null || value.Type == JTokenType.Null || value.ToString().Length == 0)
                 {
                     continue;
                 }
@@ -326,8 +310,7 @@ namespace TorviTroServer
         }
 
         /// <summary>
-        /// Date range: the cell's date within the bounds; list of values: the cell equals one of them;
-        /// text: the cell contains it.
+        /// Date range: the cell's date within the bounds; text: the cell contains it.
         /// </summary>
         private static bool Match(JToken cell, JToken condition, DateTime?[] range)
         {
@@ -335,10 +318,6 @@ namespace TorviTroServer
             {
                 var date = Date(cell, false);
                 return date != null && (range[0] == null || date >= range[0]) && (range[1] == null || date <= range[1]);
-            }
-            if (condition is JArray values)
-            {
-                return cell != null && values.Any(v => v.ToString() == cell.ToString());
             }
             return Has(cell, condition.ToString());
         }

@@ -404,7 +404,8 @@ namespace TorviTro.Ui.Tables.Table
                             }
                             else if (dateTimePicker.Name.EndsWith("End"))
                             {
-                                var endVal = dateTimePicker.SelectedDateTime?.ToString("yyyy-MM-dd HH:mm:ss");
+                                // Sent as the End picker shows it, with 23:59:59 as the time.
+                                var endVal = dateTimePicker.SelectedDateTime?.ToString(dateTimePicker.DateTimeFormat);
                                 if (!string.IsNullOrEmpty(endVal))
                                 {
                                     var endKey = dateTimePicker.Name.Replace("End", "").Substring("Time".Length);
@@ -443,9 +444,8 @@ namespace TorviTro.Ui.Tables.Table
 
                 if (picker.Name.EndsWith("End"))
                 {
-                    // End pickers show their day with 23:59:59 as the time. This format string
-                    // only changes what the picker displays; LoadConditions formats
-                    // SelectedDateTime itself.
+                    // End pickers show their day with 23:59:59 as the time, and LoadConditions
+                    // sends the end value in this format.
                     picker.DateTimeFormat = "yyyy-MM-dd 23:59:59";
                     continue;
                 }
