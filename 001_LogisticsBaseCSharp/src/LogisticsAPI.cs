@@ -120,7 +120,7 @@ namespace LogisticsBaseCSharp
         /// <param name="indexCam">相机索引</param>
         /// <returns>相机工作队列对应的JSON数组</returns>
         [DllImport("LogisticsBasemd.dll", CallingConvention = CallingConvention.StdCall)]
-        public static extern string vslbGetWorkCameraKey(IntPtr handle,int indexCam, ref LogisticsAPIStruct.VslbCameraTagsArray vslbCameraTagsArray);
+        public static extern IntPtr vslbGetWorkCameraKey(IntPtr handle,int indexCam, ref LogisticsAPIStruct.VslbCameraTagsArray vslbCameraTagsArray);
         /// <summary>
         /// 设置曝光值 当值在设置值支持的最大最小范围内调整，否则为最小值
         /// </summary>

@@ -179,9 +179,12 @@ namespace LogisticsBaseCSharp
                 bmp.Palette = cp;
                 System.Drawing.Imaging.BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, tImage.width, tImage.height), System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
 
-                // This copies height*width bytes as one block into Scan0, with no per-row stride
-                // handling. For example, a 100x50 image copies 5000 bytes.
-                LogisticsAPI.CopyMemory(bmpData.Scan0, tImage.ImageData, tImage.height * tImage.width);
+                // The native rows are packed, the bitmap's rows are padded to its stride, so each row
+                // of width bytes is copied to its own line. For example, a 100x50 image copies 50 rows.
+                for (int y = 0; y < tImage.height; y++)
+                {
+                    LogisticsAPI.CopyMemory(bmpData.Scan0 + y * bmpData.Stride, tImage.ImageData + y * tImage.width, tImage.width);
+                }
 
                 bmp.UnlockBits(bmpData);
                 return bmp;
@@ -214,9 +217,8 @@ namespace LogisticsBaseCSharp
                 }
                 
                 LogisticsAPIStruct.VslbImage tImage = (LogisticsAPIStruct.VslbImage)Marshal.PtrToStructure(result.waybillImage, typeof(LogisticsAPIStruct.VslbImage));
-                // Returns null only when both width and dataSize are zero. A zero width with a
-                // nonzero dataSize still goes on to build a bitmap.
-                if (tImage.width == 0 && tImage.dataSize == 0)
+                // A zero width means no image, as does a zero dataSize.
+                if (tImage.width == 0 || tImage.dataSize == 0)
                 {
                     return null;
                 }
@@ -400,7 +402,12 @@ namespace LogisticsBaseCSharp
         public int Initialization(string cfgPath)
         {
             // The instance handle comes from the native create call. Every other method passes
-            // m_handle and expects Initialization to have run first.
+            // m_handle and expects Initialization to have run first. A second call first stops and
+            // releases the instance of the first.
+            if (m_handle != IntPtr.Zero)
+            {
+                StopApp();
+            }
             m_handle = LogisticsAPI.vslbCreateBaseApp();
             if (m_handle == IntPtr.Zero)
             {
@@ -408,8 +415,14 @@ namespace LogisticsBaseCSharp
                 // is never called.
                 return -1;
             }
-            // handInMode is always passed as false here.
-            return LogisticsAPI.vslbInitBaseApp(m_handle, cfgPath, false);
+            // handInMode is always passed as false here. A failed initialization releases the instance.
+            int rc = LogisticsAPI.vslbInitBaseApp(m_handle, cfgPath, false);
+            if (rc < 0)
+            {
+                LogisticsAPI.vslbDestroyBaseApp(m_handle);
+                m_handle = IntPtr.Zero;
+            }
+            return rc;
         }
 
 
@@ -493,9 +506,9 @@ namespace LogisticsBaseCSharp
             {
                 return false;
             }
-            // The handle is not reset after it is destroyed, so m_handle still holds the old
-            // value.
+            // The handle is reset once it is destroyed.
             LogisticsAPI.vslbDestroyBaseApp(m_handle);
+            m_handle = IntPtr.Zero;
 
             return true;
         }
@@ -507,8 +520,9 @@ namespace LogisticsBaseCSharp
         public string GetCamerasStatus(ref CameraTagsArray cameraTagsArray)
         {
             LogisticsAPIStruct.VslbCameraTagsArray vslb=new LogisticsAPIStruct.VslbCameraTagsArray();
-            // The camera index is always 0. The native call fills vslb and returns the JSON text.
-            string jsonString= LogisticsAPI.vslbGetWorkCameraKey(m_handle, 0, ref vslb);
+            // The camera index is always 0. The native call fills vslb and returns the JSON text,
+            // which the library keeps, so it is copied here and not freed.
+            string jsonString= Marshal.PtrToStringAnsi(LogisticsAPI.vslbGetWorkCameraKey(m_handle, 0, ref vslb));
 
             CStructConvert.CamerasStatusArray(vslb, ref cameraTagsArray);
             return jsonString;
@@ -638,10 +652,7 @@ namespace LogisticsBaseCSharp
         {
             // This runs on whatever thread the native library uses to invoke the callback.
             // Handlers must marshal to a UI thread themselves.
-            if (CodeHandle != null)
-            {
-                CodeHandle(this, new LogisticsCodeEventArgs(picKey, resultPtr));
-            }
+            CodeHandle?.Invoke(this, new LogisticsCodeEventArgs(picKey, resultPtr));
 
         }
 
@@ -653,10 +664,7 @@ namespace LogisticsBaseCSharp
         {
             // The camera tags arrive by value, and CameraStatusArgs converts them to strings right
             // away.
-            if (CameraDisconnectEventHandler != null)
-            {
-                CameraDisconnectEventHandler(this, new CameraStatusArgs(cameraKey));
-            }
+            CameraDisconnectEventHandler?.Invoke(this, new CameraStatusArgs(cameraKey));
         }
 
         /// <summary>

@@ -33,6 +33,7 @@ typedef struct {
     VslbCameraDisconnectCB disconnectCB;
     pthread_t worker;
     volatile int stopAll;
+    char *json;                                                     /* the last camera JSON, kept by the library */
 } App;
 
 /* min, max, start value of exposure, gain, contrast, frame rate; out of range sets the min */
@@ -255,10 +256,13 @@ int vslbFiniBaseApp(App *app)
 
 void vslbDestroyBaseApp(App *app)
 {
+    if (app != NULL) {
+        free(app->json);
+    }
     free(app);
 }
 
-/* the caller frees the returned JSON (malloc); tags from camera indexCam on, total of all cameras */
+/* the returned JSON stays the library's until the next call or destroy; tags from camera indexCam on, total of all cameras */
 char *vslbGetWorkCameraKey(App *app, int indexCam, VslbCameraTagsArray *arr)
 {
     char *json, *p;
@@ -267,7 +271,8 @@ char *vslbGetWorkCameraKey(App *app, int indexCam, VslbCameraTagsArray *arr)
     if (app == NULL) {
         return NULL;
     }
-    p = json = malloc(app->camNum * (2 * VSLB_TAG_LEN + 64) + 3);
+    free(app->json);
+    p = json = app->json = malloc(app->camNum * (2 * VSLB_TAG_LEN + 64) + 3);
     *p++ = '[';
     for (i = indexCam < 0 ? 0 : indexCam; i < app->camNum; i++) {
         arr->cameraTags[arr->tagsNum++] = app->cams[i].tags;

@@ -18,7 +18,7 @@ namespace TorviTro.Tests.Logistics
         public LogisticsWrapperTests()
         {
             wrapper.CodeHandle += (sender, e) => parcels.Add(e);
-            // 4x2 gray image, width a multiple of 4 as the device's
+            // 4x2 gray image
             File.WriteAllBytes(Path.Combine(dir, "p.pgm"), "P5 4 2 255\n"u8.ToArray().Concat(new byte[] { 0, 50, 100, 150, 200, 250, 1, 2 }).ToArray());
         }
 
@@ -85,6 +85,20 @@ namespace TorviTro.Tests.Logistics
         }
 
         [Fact]
+        public void ImageRowsStayAlignedWhenTheWidthIsNotAMultipleOfFour()
+        {
+            File.WriteAllBytes(Path.Combine(dir, "odd.pgm"), "P5 3 2 255\n"u8.ToArray().Concat(new byte[] { 10, 20, 30, 40, 50, 60 }).ToArray());
+            Assert.True(Init("[parcel]\nkey=P\nimage=odd.pgm\n") > 0);
+            wrapper.Start();
+
+            using (Bitmap image = Next().OriginalImage)
+            {
+                Assert.Equal(new[] { 40, 50, 60 }, Enumerable.Range(0, 3).Select(x => (int)image.GetPixel(x, 1).R));
+            }
+            Assert.True(wrapper.StopApp());
+        }
+
+        [Fact]
         public void OfflineCameraIsReportedToTheListener()
         {
             Assert.True(Init("[camera]\nkey=C1\nuser_id=Top\n[camera]\nkey=C2\nuser_id=Side\nonline=0\n[parcel]\nkey=P\n") > 0);
@@ -102,6 +116,9 @@ namespace TorviTro.Tests.Logistics
             CameraTagsArray cameras = new CameraTagsArray();
             string json = wrapper.GetCamerasStatus(ref cameras);
             Assert.Contains("\"key\":\"C1\"", json);
+            // the library keeps the JSON it returns: asking again must not free it twice
+            CameraTagsArray again = new CameraTagsArray();
+            Assert.Equal(json, wrapper.GetCamerasStatus(ref again));
             Assert.Equal(2, cameras.totalCameraNum);
             Assert.Equal(new[] { true, false }, cameras.cameraTagsList.Select(t => t.isOnline));
             Assert.Equal("Top", cameras.cameraTagsList[0].deviceUserID);
