@@ -85,11 +85,14 @@ namespace TorviTro.Language.Properties.Langs
                     string zh = langData.ContainsKey("zh") && langData["zh"].ContainsKey(key) ? langData["zh"][key] : "";
                     string ru = langData.ContainsKey("ru") && langData["ru"].ContainsKey(key) ? langData["ru"][key] : "";
 
-                    writer.WriteLine($"{key},{en},{zh},{ru}");
+                    writer.WriteLine($"{Csv(key)},{Csv(en)},{Csv(zh)},{Csv(ru)}");
                 }
             }
 
             Console.WriteLine("资源已成功导出到 LangExport.txt。");
+
+            // A cell holding a comma, quote or line break is quoted, its quotes doubled, as CSV reads it.
+            string Csv(string text) => text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? text : "\"" + text.Replace("\"", "\"\"") + "\"";
         }
     }
 }

@@ -28,6 +28,17 @@ namespace TorviTro.Tests.Programs
         }
 
         [Fact]
+        public void ValueWithCommaQuoteOrLineBreakIsQuoted()
+        {
+            string dir = ProgramRunner.NewDir();
+            File.WriteAllText(Path.Combine(dir, "Lang.en.resx"), Resx("Ask", "Save, then \"exit\"?\nYes"));
+
+            ProgramRunner.Run("TorviTro.Language", dir, null);
+
+            Assert.Equal("Key,EN,ZH,RU\nAsk,\"Save, then \"\"exit\"\"?\nYes\",,\n", File.ReadAllText(Path.Combine(dir, "LangExport.txt")));
+        }
+
+        [Fact]
         public void MissingResourceFileLeavesItsColumnEmpty()
         {
             string dir = ProgramRunner.NewDir();
