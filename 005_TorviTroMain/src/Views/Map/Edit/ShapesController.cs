@@ -183,8 +183,9 @@ namespace TorviTro.Main.Views.Map.Edit
             }
             catch (Exception ex)
             {
-                // Save errors are only logged, and the user sees no message.
+                // Save errors are logged and shown to the user.
                 Logger.LogError("SaveDataToConfig", "保存配置文件时发生异常：" + ex.Message);
+                MessageBox.Show("保存配置文件时发生异常：" + ex.Message, "提示", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -493,7 +494,7 @@ namespace TorviTro.Main.Views.Map.Edit
         private void UpdateUiElement(ShapeBase shape, Node item)
         {
             // A node is built only when no node exists yet for this shape. The name is added to
-            // NameList only in that case.
+            // NameList only in that case, and only once.
             if (item == null)
             {
                 var node = new Node
@@ -502,7 +503,7 @@ namespace TorviTro.Main.Views.Map.Edit
                 };
                 item = node;
 
-                NameList.Add(shape.Name);
+                if (!NameList.Contains(shape.Name)) NameList.Add(shape.Name);
 
                 var blockBean = shape as BlockBean;
                 if (blockBean != null)

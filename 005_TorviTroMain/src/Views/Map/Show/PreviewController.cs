@@ -27,11 +27,12 @@ namespace TorviTro.Main.Views.Map.Show
 
         /// <summary>
         /// The controller takes over the view: any existing children are removed, and mouse-wheel
-        /// zoom is attached to it.
+        /// zoom is attached to it in place of the zoom of a preview controller the view holds.
         /// </summary>
         public PreviewController(MapView view)
         {
             View = view;
+            if (View.Controller is PreviewController old) View.MouseWheel -= old.ViewOnMouseWheel;
             View.Children.Clear();
             Shapes = new List<ShapeBase>();
             View.MouseWheel += ViewOnMouseWheel;

@@ -20,6 +20,7 @@ namespace TorviTro.Main.Views.Map.Utils
             catch (Exception e)
             {
                 Logger.LogError("WriteFile", "Write " + fileName + " error: " + e.Message);
+                throw;
             }
         }
 

@@ -63,7 +63,7 @@ namespace TorviTro.Main.Views.Status.Server
 
             // The chart cases stamp the point with the local time of arrival, not a time carried
             // in the data.
-            _vm.PropertyChanged += (sender, args) =>
+            System.ComponentModel.PropertyChangedEventHandler onVmChanged = (sender, args) =>
             {
                 switch (args.PropertyName)
                 {
@@ -83,6 +83,11 @@ namespace TorviTro.Main.Views.Status.Server
                         break;
                 }
             };
+            _vm.PropertyChanged += onVmChanged;
+            // The shared view model outlives the panel: the handler leaves it while the panel is
+            // unloaded and joins it again, once, when the panel is loaded.
+            Loaded += (sender, args) => { _vm.PropertyChanged -= onVmChanged; _vm.PropertyChanged += onVmChanged; };
+            Unloaded += (sender, args) => _vm.PropertyChanged -= onVmChanged;
         }
         #endregion
 

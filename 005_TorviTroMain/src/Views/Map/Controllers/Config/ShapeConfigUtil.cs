@@ -64,7 +64,7 @@ namespace TorviTro.Main.Views.Map.Controllers.Config
                 var type = node.Attributes["Type"].Value;
                 var fontSize = int.Parse(node.Attributes["FontSize"].Value);
                 string? color = null;
-                // Color is the only optional attribute. When it is absent, Gray is used.
+                // Color is the only optional attribute. When it is absent or empty, Gray is used.
                 if (node.Attributes["Color"] != null)
                 {
                     color = node.Attributes["Color"].Value;
@@ -250,7 +250,7 @@ namespace TorviTro.Main.Views.Map.Controllers.Config
         /// <returns></returns>
         private static Brush GetColorByString(string? color)
         {
-            if (color == null) return Brushes.Gray;
+            if (string.IsNullOrEmpty(color)) return Brushes.Gray;
             var obj = ColorConverter.ConvertFromString(color);
             return obj == null ? Brushes.Gray : new SolidColorBrush((Color)obj);
         }

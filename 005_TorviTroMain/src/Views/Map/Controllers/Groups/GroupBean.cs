@@ -27,6 +27,7 @@ namespace TorviTro.Main.Views.Map.Controllers.Groups
                 Children = new List<ShapeBase>();
             }
             Children.Add(child);
+            child.Group = this;
         }
     }
 }
