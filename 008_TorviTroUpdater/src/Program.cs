@@ -37,12 +37,17 @@ namespace TorviTro.Updater
                     continue;
                 }
 
-                if (File.Exists(clientFile))
+                //新文件替换旧文件，失败时保留旧文件并继续
+                try
                 {
-                    File.Delete(clientFile);
+                    Directory.CreateDirectory(Path.GetDirectoryName(clientFile));
+                    File.Move(tempFile, clientFile, true);
+                    Console.WriteLine($"{clientFile}更新完成\n");
                 }
-                File.Move(tempFile, clientFile);
-                Console.WriteLine($"{clientFile}更新完成\n");
+                catch (Exception e)
+                {
+                    Console.WriteLine($"{clientFile}更新失败: {e.Message}\n");
+                }
             }
 
             //启动主程序

@@ -17,6 +17,9 @@ namespace TorviTro.Tests.Programs
             Directory.CreateDirectory(update);
             File.WriteAllText(Path.Combine(update, "a.dll"), "new a");
             File.WriteAllText(Path.Combine(update, "b.dll"), "new b");
+            // a file in a folder that the client does not have yet
+            Directory.CreateDirectory(Path.Combine(update, "lang"));
+            File.WriteAllText(Path.Combine(update, "lang", "c.dll"), "new c");
             File.WriteAllText(Path.Combine(client, "a.dll"), "old a");
             string exe = Path.Combine(client, "TorviTro.exe");
             File.WriteAllText(exe, "#!/bin/sh\necho started > \"$(dirname \"$0\")/started.txt\"\n");
@@ -24,11 +27,12 @@ namespace TorviTro.Tests.Programs
             using Process running = Process.Start("sleep", "1");
 
             string output = ProgramRunner.Run("TorviTro.Updater", client, new Dictionary<string, string> { ["TMPDIR"] = temp },
-                running.Id.ToString(), client, "a.dll;missing.dll;b.dll");
+                running.Id.ToString(), client, "a.dll;missing.dll;lang/c.dll;b.dll");
 
             Assert.True(running.HasExited);
             Assert.Equal("new a", File.ReadAllText(Path.Combine(client, "a.dll")));
             Assert.Equal("new b", File.ReadAllText(Path.Combine(client, "b.dll")));
+            Assert.Equal("new c", File.ReadAllText(Path.Combine(client, "lang", "c.dll")));
             Assert.False(File.Exists(Path.Combine(update, "a.dll")));
             Assert.Contains(Path.Combine(update, "missing.dll"), output);
             for (int i = 0; i < 50 && !File.Exists(Path.Combine(client, "started.txt")); i++) System.Threading.Thread.Sleep(100);
