@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using DotNetty.Buffers;
+using DotNetty.Common.Utilities;
 using DotNetty.Transport.Channels;
 using TorviTroCommon.Common.Log;
 
@@ -69,6 +70,11 @@ namespace WelleDex.Services.NetClient
                 var method = MethodBase.GetCurrentMethod().Name;
                 var info = "Catch an exception : " + exception.Message;
                 Logger.LogError(method, info);
+            }
+            finally
+            {
+                // The message is not passed on, so it is released here.
+                ReferenceCountUtil.Release(message);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using DotNetty.Common.Utilities;
 using DotNetty.Transport.Channels;
 using TorviTroCommon.Common.Log;
 
@@ -63,6 +64,11 @@ namespace WelleDex.Services.NetServer
                 var method = MethodBase.GetCurrentMethod().Name;
                 var info = "Catch an exception : " + exception.Message;
                 Logger.LogError(method, info);
+            }
+            finally
+            {
+                // The message is not passed on, so it is released here.
+                ReferenceCountUtil.Release(message);
             }
         }
 

@@ -85,14 +85,17 @@ namespace WelleDex.Services.NetServer
         public void OnChannelActive(IChannel channel)
         {
             var channelId = channel.Id.AsLongText();
-            // An entry left under the same id is replaced, so the Add below cannot throw on a
-            // duplicate key.
-            if (_clientsDict.ContainsKey(channelId))
-            {
-                _clientsDict.Remove(channelId);
-            }
             var connection = new JsonServerClient(channel);
-            _clientsDict.Add(channelId, connection);
+            // An entry left under the same id is replaced, so the Add below cannot throw on a
+            // duplicate key. Clients connect on several worker threads, so the table is locked.
+            lock (_clientsDict)
+            {
+                if (_clientsDict.ContainsKey(channelId))
+                {
+                    _clientsDict.Remove(channelId);
+                }
+                _clientsDict.Add(channelId, connection);
+            }
             var method = "NetServerManager.OnChannelActive";
             // The short id text is used only for logging. The table key is the long form.
             var info = channel.Id.AsShortText();
@@ -112,7 +115,7 @@ namespace WelleDex.Services.NetServer
         public void OnChannelInactive(IChannel channel)
         {
             var channelId = channel.Id.AsLongText();
-            if (_clientsDict.ContainsKey(channelId))
+            lock (_clientsDict)
             {
                 _clientsDict.Remove(channelId);
             }
@@ -205,7 +208,7 @@ namespace WelleDex.Services.NetServer
             try
             {
                 // If closing throws, the finally block still shuts down both event loop groups.
-                await _mBoundChannel.CloseAsync();
+                if (_mBoundChannel != null) await _mBoundChannel.CloseAsync();
                 _mBoundChannel = null;
             }
             catch (Exception exception)
@@ -215,10 +218,13 @@ namespace WelleDex.Services.NetServer
             finally
             {
                 // Both groups shut down at the same time, each with a 100 ms quiet period and a 1
-                // s timeout.
-                await Task.WhenAll(
-                    _mBossGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)),
-                    _mWorkerGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)));
+                // s timeout. There are none when no server was started.
+                if (_mBossGroup != null)
+                {
+                    await Task.WhenAll(
+                        _mBossGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)),
+                        _mWorkerGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)));
+                }
             }
         }
 
@@ -273,6 +279,10 @@ namespace WelleDex.Services.NetServer
             catch (Exception exception)
             {
                 Logger.LogError("", "Catch an Exception : " + exception.Message);
+                // The groups made for a failed bind are shut down.
+                await Task.WhenAll(
+                    _mBossGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)),
+                    _mWorkerGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)));
             }
         }
         #endregion

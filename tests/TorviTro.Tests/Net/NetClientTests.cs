@@ -4,9 +4,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using DotNetty.Buffers;
+using DotNetty.Transport.Channels.Embedded;
 using Newtonsoft.Json.Linq;
 using TorviTro.Net.Tcp;
 using WelleDex.Services.NetClient.Tools;
+using WelleDex.Services.NetServer;
 using Xunit;
 
 namespace TorviTro.Tests.Net
@@ -118,6 +121,15 @@ namespace TorviTro.Tests.Net
                 NetClientUtil.Instance.ShutDown();
                 NetServerUtil.Instance.ShutDown("srvLate");
             }
+        }
+
+        [Fact]
+        public void ServerReleasesEveryMessageItReads()
+        {
+            var buffer = Unpooled.CopiedBuffer(Encoding.UTF8.GetBytes("{\"ServiceName\":\"Login\"}"));
+            var channel = new EmbeddedChannel(new NetServerHandler(new NetServerManager()));
+            channel.WriteInbound(buffer);
+            Assert.Equal(0, buffer.ReferenceCount);
         }
 
         [Fact]
