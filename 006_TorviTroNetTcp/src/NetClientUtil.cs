@@ -19,10 +19,11 @@ namespace TorviTro.Net.Tcp
 
         /// <summary>
         /// Each call replaces the stored factory, so lookups by name only see clients made by the
-        /// most recent call.
+        /// most recent call. The clients of the factory it replaces are shut down.
         /// </summary>
         public JsonSocketFactory Create(string name, string ip, int port, bool reconnection, int len)
         {
+            _factory?.ShutDown();
             _factory = new JsonSocketFactory();
             _factory?.CreateClient(name, ip, port, reconnection, len);
             return _factory;
