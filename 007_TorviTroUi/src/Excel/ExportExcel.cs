@@ -133,11 +133,18 @@ namespace TorviTro.Ui.Excel
                     int columnIndex = 0;
                     foreach (string param in filter.Keys)
                     {
+                        // Only keys with a heading in this sheet take a column; a row that lacks
+                        // one of them leaves its cell empty, so later values stay under their
+                        // headings.
+                        if (!dataList[(int) (i - i % rowsPerSheet)].ContainsKey(param))
+                        {
+                            continue;
+                        }
+
                         ICell dataCell = row.CreateCell(columnIndex);
-                        // A missing key leaves columnIndex unchanged, so the created cell is
-                        // reused by the next key and later values shift one column left.
                         if (!dataList[(int) i].ContainsKey(param))
                         {
+                            columnIndex++;
                             continue;
                         }
 
@@ -152,13 +159,13 @@ namespace TorviTro.Ui.Excel
                             }
                             catch (Exception)
                             {
-                                dataCell.SetCellValue((string) paramValue);
+                                dataCell.SetCellValue(paramValue?.ToString());
                             }
                         }
                         else
                         {
                             // Int, float, double and bool keep their cell types; anything else is
-                            // written as text, and a null value throws and ends the export with 0.
+                            // written as text, and a null value leaves the cell empty.
                             if (paramValue is int v)
                             {
                                 dataCell.SetCellValue(v);
@@ -177,7 +184,7 @@ namespace TorviTro.Ui.Excel
                             }
                             else
                             {
-                                dataCell.SetCellValue(paramValue.ToString());
+                                dataCell.SetCellValue(paramValue?.ToString());
                             }
                         }
 

@@ -78,7 +78,7 @@ namespace TorviTro.Ui.Excel
             data = null;
             try
             {
-                // An argument that is not ImportParams throws here and is swallowed by the catch
+                // An argument that is not ImportParams throws here and is reported by the catch
                 // below.
                 ImportParams pa = (ImportParams) e.Argument;
                 if (pa == null)
@@ -95,11 +95,11 @@ namespace TorviTro.Ui.Excel
                     return;
                 }
 
-                string extension = Path.GetExtension(filePath);
+                string extension = Path.GetExtension(filePath).ToLowerInvariant();
                 string tableName = Path.GetFileNameWithoutExtension(filePath);
                 DataSet ds = null;
-                // The extension check is case-sensitive, so ".XLS" matches neither branch and data
-                // stays null.
+                // The extension is compared in lower case, so ".XLS" is read as ".xls"; any other
+                // extension leaves data null.
                 if (extension == ".xls" || extension == ".xlsx")
                 {
                     ds = AnalyzeExcel(filePath);
@@ -111,8 +111,10 @@ namespace TorviTro.Ui.Excel
                     data = ds;
                 }
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                // data stays null, and the user is told why the import failed.
+                HandyControl.Controls.Growl.Error(exception.Message, "");
             }
         }
 
@@ -166,7 +168,9 @@ namespace TorviTro.Ui.Excel
                         {
                             if (row.RowNum == 0)
                             {
-                                String columnName = row.GetCell(j).StringCellValue;
+                                // A missing heading cell gives null; a numeric heading is read as
+                                // its text.
+                                String columnName = row.GetCell(j)?.ToString();
                                 if (columnName != null && !columnName.Equals(""))
                                 {
                                     pTable.Columns.Add(columnName);
@@ -195,15 +199,17 @@ namespace TorviTro.Ui.Excel
                                 {
                                     // Date-formatted numerics become DateTime and other numerics
                                     // double; booleans become bool, and everything else is read as
-                                    // a string.
-                                    if (cell.CellType == CellType.Numeric)
+                                    // a string. A formula cell is read by the type of its cached result.
+                                    CellType cellType = cell.CellType == CellType.Formula
+                                        ? cell.CachedFormulaResultType : cell.CellType;
+                                    if (cellType == CellType.Numeric)
                                     {
                                         if (DateUtil.IsCellDateFormatted(cell))
                                             newRow[columnIndex] = cell.DateCellValue;
                                         else
                                             newRow[columnIndex] = cell.NumericCellValue;
                                     }
-                                    else if (cell.CellType == CellType.Boolean)
+                                    else if (cellType == CellType.Boolean)
                                     {
                                         newRow[columnIndex] = cell.BooleanCellValue;
                                     }
@@ -278,12 +284,13 @@ namespace TorviTro.Ui.Excel
                     }
                 }
 
-                // If reading throws before this point, the returned DataSet has no tables.
                 ds.Tables.Add(table);
             }
             catch (Exception)
             {
                 // 处理文件读取异常
+                // Rethrown to SimpleWorkHandler's catch, which reports it.
+                throw;
             }
 
             return ds;

@@ -157,18 +157,19 @@ namespace TorviTro.Ui.Log
         private bool CustomFilter(string condition, string text, bool model)
         {
             // A leading "OR" means any keyword may appear; otherwise, with or without a leading
-            // "AND", every keyword must appear. Keywords are split on commas and spaces and
-            // matched case-sensitively, e.g. "ORtimeout,disk" matches a line with either word.
+            // "AND", every keyword must appear. Keywords are split on commas and spaces, empty
+            // ones dropped, and matched case-sensitively, e.g. "ORtimeout,disk" matches a line
+            // with either word.
             if (string.IsNullOrEmpty(condition)) return model;
             if (condition.StartsWith("OR"))
             {
-                condition = condition.TrimStart('O', 'R');
-                return condition.Split(',', ' ').Any(text.Contains);
+                condition = condition.Substring("OR".Length);
+                return condition.Split(new[] {',', ' '}, StringSplitOptions.RemoveEmptyEntries).Any(text.Contains);
             }
             else
             {
-                condition = condition.TrimStart('A', 'N', 'D');
-                return condition.Split(',', ' ').All(text.Contains);
+                condition = condition.StartsWith("AND") ? condition.Substring("AND".Length) : condition;
+                return condition.Split(new[] {',', ' '}, StringSplitOptions.RemoveEmptyEntries).All(text.Contains);
             }
         }
 

@@ -48,9 +48,9 @@ namespace TorviTro.Ui.Print
             //将内存流打包
             var package = System.IO.Packaging.Package.Open(memory, FileMode.Create, FileAccess.ReadWrite);
             //定义xps打包路径
-            var packUri = new Uri("pack://InMemoryDocument.xps");
-            // Every document shares one fixed pack URI, so the previous package is removed first;
-            // adding while one is still registered would throw.
+            var packUri = new Uri("pack://InMemoryDocument" + Guid.NewGuid().ToString("N") + ".xps");
+            // Each document gets its own pack URI, so a viewer that is still open keeps its package
+            // for the pages it loads later; adding under a registered URI would throw.
             PackageStore.RemovePackage(packUri);
             PackageStore.AddPackage(packUri, package);
             //创建xpsDocument

@@ -113,11 +113,15 @@ namespace TorviTro.Ui.Print.Render
                 {
                     if (param.ColumnShow && param.ColumnType != ColumnType.Button && param.ColumnType != ColumnType.Actions)
                     {
-                        // A missing field adds no cell, so the later cells in that row shift left
-                        // under the wrong headers; a null value becomes an empty cell.
+                        // A missing field or a null value becomes an empty cell, so the later cells
+                        // in that row stay under their headers.
                         if (dic.ContainsKey(param.FieldName))
                         {
                             table?.CreateCell(gind, dic[param.FieldName]?.ToString() ?? string.Empty);
+                        }
+                        else
+                        {
+                            table?.CreateCell(gind, string.Empty);
                         }
                     }
                 }

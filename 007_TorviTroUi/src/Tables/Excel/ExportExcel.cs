@@ -102,8 +102,7 @@ namespace TorviTro.Ui.Tables.Excel
                         foreach (var key in filter.Keys)
                         {
                             // The header only includes keys present in the first record of each
-                            // sheet. Data columns line up with it only while later records carry
-                            // the same keys.
+                            // sheet, and the data columns below follow the same keys.
                             if (!datas[(int) i].ContainsKey(key))
                             {
                                 continue;
@@ -130,12 +129,18 @@ namespace TorviTro.Ui.Tables.Excel
                         int j = 0;
                         foreach (string key in filter.Keys)
                         {
-                            // A cell is created even for a missing key. But j advances only for
-                            // present keys, so the next present key reuses that index and the
-                            // columns stay packed like the header.
+                            // Only keys with a heading in this sheet take a column; a record that
+                            // lacks one of them leaves its cell empty, so the columns stay under
+                            // the header.
+                            if (!datas[(int) (i - i % sheet_row_limit)].ContainsKey(key))
+                            {
+                                continue;
+                            }
+
                             ICell cell = row.CreateCell(j);
                             if (!datas[(int) i].ContainsKey(key))
                             {
+                                j++;
                                 continue;
                             }
 
@@ -146,14 +151,13 @@ namespace TorviTro.Ui.Tables.Excel
                                 {
                                     // Time columns become real date cells with the yyyy-MM-dd
                                     // HH:mm:ss style. If parsing fails, the value is written as a
-                                    // string. A non-string value that fails parsing makes the cast
-                                    // throw, which reaches the outer catch.
+                                    // string, and a null value leaves the cell empty.
                                     cell.SetCellValue(DateTime.Parse(value.ToString()));
                                     cell.CellStyle = dateStyle;
                                 }
                                 catch (Exception e)
                                 {
-                                    cell.SetCellValue((string) value);
+                                    cell.SetCellValue(value?.ToString());
                                 }
                             }
                             else if (value is int)
@@ -174,9 +178,8 @@ namespace TorviTro.Ui.Tables.Excel
                             }
                             else
                             {
-                                // A null value throws here and also ends in the outer catch, so
-                                // the whole export returns 0.
-                                cell.SetCellValue(value.ToString());
+                                // A null value leaves the cell empty.
+                                cell.SetCellValue(value?.ToString());
                             }
                             j++;
                         }
