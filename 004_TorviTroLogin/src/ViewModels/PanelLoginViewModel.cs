@@ -102,9 +102,10 @@ namespace TorviTro.Login.ViewModels
 
         private void DoCheckRememberMe()
         {
-            // Saved credentials change only when the remember-me choice changes. If it stays on,
-            // the earlier saved pair is kept.
-            if (RememberMe == LoginConfigParam.RememberMe)
+            // Saved credentials change when the remember-me choice changes, or when it stays on and
+            // the user logged in with another name or password.
+            if (RememberMe == LoginConfigParam.RememberMe && (!RememberMe || Username == LoginConfigParam.SavedUsername
+                && !string.IsNullOrEmpty(LoginConfigParam.SavedPassword) && Password == EncryptionUtil.Decrypt(LoginConfigParam.SavedPassword, "<ENCRYPTION_KEY>")))
             {
                 return;
             }
