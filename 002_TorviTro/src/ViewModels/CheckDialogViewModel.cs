@@ -129,7 +129,7 @@ namespace TorviTro.ViewModels
             ThreadPool.QueueUserWorkItem((p) =>
             {
                 // Reads the _plan field on every pass, so a plan replaced by a recheck is picked
-                // up. _watch turns false only after final success.
+                // up. _watch turns false after final success or when the dialog is closed.
                 while (_watch)
                 {
                     // Tuple order is (expected value, live reading, unit).
@@ -140,6 +140,14 @@ namespace TorviTro.ViewModels
                     ValueUnit = s3;
                 }
             });
+        }
+
+        /// <summary>
+        /// Ends the live reading; the dialog calls it when it is closed, passed or not.
+        /// </summary>
+        public void StopWatch()
+        {
+            _watch = false;
         }
 
         /// <summary>

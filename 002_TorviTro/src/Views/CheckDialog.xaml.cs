@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using TorviTro.ViewModels;
 
 namespace TorviTro.Views
 {
@@ -13,6 +14,7 @@ namespace TorviTro.Views
         public CheckDialog()
         {
             InitializeComponent();
+            Unloaded += (sender, e) => (DataContext as CheckDialogViewModel)?.StopWatch();
         }
     }
 }

@@ -3,6 +3,7 @@ using TorviTro.Scan.Common.Config;
 using TorviTro.Check.Common.Bean;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace TorviTro.Check.Plans
@@ -115,10 +116,11 @@ namespace TorviTro.Check.Plans
             else
             {
                 _value = weight;
-                var value = double.Parse(weight);
+                // Read as the server sends it ("1000.00"); a reading that is not a number fails.
+                var isNumber = double.TryParse(weight, NumberStyles.Float, CultureInfo.InvariantCulture, out var value);
                 // Strict bound: with the defaults 1000 and 0.01, a reading of 1000.005 passes and
-                // 1000.01 fails. double.Parse throws on non-numeric text.
-                return Math.Abs(value - CheckConfigParam.ValidWeightValue) < CheckConfigParam.ValidWeightThreshold;
+                // 1000.01 fails.
+                return isNumber && Math.Abs(value - CheckConfigParam.ValidWeightValue) < CheckConfigParam.ValidWeightThreshold;
             }
 
         }
@@ -142,10 +144,13 @@ namespace TorviTro.Check.Plans
                     return false;
                 }
                 // Each side is compared on its own. With the defaults 10 and 0.01, 10.005 x 9.995
-                // x 10 passes. & evaluates all three comparisons.
-                var value = Math.Abs(double.Parse(barcode.Length) - CheckConfigParam.ValidLengthValue) < CheckConfigParam.ValidVolumnThreshold;
-                value = value & Math.Abs(double.Parse(barcode.Width) - CheckConfigParam.ValidWidthValue) < CheckConfigParam.ValidVolumnThreshold;
-                value = value & Math.Abs(double.Parse(barcode.Height) - CheckConfigParam.ValidHeightValue) < CheckConfigParam.ValidVolumnThreshold;
+                // x 10 passes. & evaluates all three comparisons. A side that is not a number fails.
+                var value = double.TryParse(barcode.Length, NumberStyles.Float, CultureInfo.InvariantCulture, out var length)
+                    & double.TryParse(barcode.Width, NumberStyles.Float, CultureInfo.InvariantCulture, out var width)
+                    & double.TryParse(barcode.Height, NumberStyles.Float, CultureInfo.InvariantCulture, out var height);
+                value = value & Math.Abs(length - CheckConfigParam.ValidLengthValue) < CheckConfigParam.ValidVolumnThreshold;
+                value = value & Math.Abs(width - CheckConfigParam.ValidWidthValue) < CheckConfigParam.ValidVolumnThreshold;
+                value = value & Math.Abs(height - CheckConfigParam.ValidHeightValue) < CheckConfigParam.ValidVolumnThreshold;
                 return value;
             }
         }
