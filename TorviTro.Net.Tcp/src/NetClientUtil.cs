@@ -25,7 +25,7 @@ namespace TorviTro.Net.Tcp
         {
             _factory?.ShutDown();
             _factory = new JsonSocketFactory();
-            _factory?.CreateClient(name, ip, port, reconnection, len);
+            _factory.CreateClient(name, ip, port, reconnection, len);
             return _factory;
         }
 
