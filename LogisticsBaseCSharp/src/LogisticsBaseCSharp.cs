@@ -237,8 +237,6 @@ namespace LogisticsBaseCSharp
                 Rectangle rect = new Rectangle(0, 0, tImage.width, tImage.height);
                 // UserInputBuffer together with WriteOnly makes LockBits use wElement's buffer as
                 // the source. UnlockBits then copies that native buffer into the bitmap.
-                int bmpLockMode = (int)(System.Drawing.Imaging.ImageLockMode.WriteOnly | System.Drawing.Imaging.ImageLockMode.UserInputBuffer);
-                int bmpPixFormat = (int)System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
                 
                 
 
@@ -252,7 +250,7 @@ namespace LogisticsBaseCSharp
                 wElement.Stride = tImage.width;
                 wElement.Scan0 = tImage.ImageData;
                
-                bmpData = bmp.LockBits(rect, (System.Drawing.Imaging.ImageLockMode)bmpLockMode, (System.Drawing.Imaging.PixelFormat)bmpPixFormat, wElement);
+                bmpData = bmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.WriteOnly | System.Drawing.Imaging.ImageLockMode.UserInputBuffer, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, wElement);
 
          
                 // The pixels are copied here. The returned Bitmap is new on every read, and the
