@@ -273,7 +273,7 @@ namespace LogisticsBaseCSharp
             this.cameraKey = LogisticsAPIStruct.GetString(tags.key);
             this.cameraUserId = LogisticsAPIStruct.GetString(tags.deviceUserID);
             // Only a value of exactly 1 counts as online. Any other value counts as offline.
-            this.isOnline = tags.isOnline == 1 ? true : false;
+            this.isOnline = tags.isOnline == 1;
         }
 
         public string CameraKey
@@ -318,7 +318,7 @@ namespace LogisticsBaseCSharp
                 CameraTags tmpTags = new CameraTags();
                 tmpTags.deviceUserID = LogisticsAPIStruct.GetString(_array.cameraTags[i].deviceUserID);
                      tmpTags.key = LogisticsAPIStruct.GetString(_array.cameraTags[i].key);
-                     tmpTags.isOnline = _array.cameraTags[i].isOnline == 1 ? true : false;
+                     tmpTags.isOnline = _array.cameraTags[i].isOnline == 1;
                 dstArray.cameraTagsList.Add(tmpTags);
             }
             // totalCameraNum comes from the native field, not from the number of entries added
