@@ -38,9 +38,9 @@ namespace LogisticsBaseCSharp
         /// The key is the picture ID passed to the result callback. Only the pointers in the result
         /// are stored here, not the data they point to.
         /// </summary>
-        public LogisticsCodeEventArgs(string key, LogisticsAPIStruct.VslbRunResult vslbR)
+        public LogisticsCodeEventArgs(string key, LogisticsAPIStruct.VslbRunResult runResult)
         {
-                result = vslbR;
+                result = runResult;
                 cameraID = key;
         }
 
@@ -75,16 +75,16 @@ namespace LogisticsBaseCSharp
                 // A new list is built on every read, so two reads return separate lists with the
                 // same content.
                 codeList = new List<string>();
-                LogisticsAPIStruct.VslbStringArray vslbSta = (LogisticsAPIStruct.VslbStringArray)Marshal.PtrToStructure(result.codes, typeof(LogisticsAPIStruct.VslbStringArray));
+                LogisticsAPIStruct.VslbStringArray codeArray = (LogisticsAPIStruct.VslbStringArray)Marshal.PtrToStructure(result.codes, typeof(LogisticsAPIStruct.VslbStringArray));
                 // The native array packs each code into its own fixed 256-byte slot. For example,
                 // code i = 2 takes bytes 512 to 767 of szStr.
-                for (int i = 0; i < vslbSta.strNum; i++)
+                for (int i = 0; i < codeArray.strNum; i++)
                 {
-                    byte[] tStr = new byte[256];
-                    Array.Copy(vslbSta.szStr, i * 256, tStr, 0, 256);
+                    byte[] codeBytes = new byte[256];
+                    Array.Copy(codeArray.szStr, i * 256, codeBytes, 0, 256);
                     // GetString turns the 256-byte slot into a string, so a code is cut off at 256
                     // bytes.
-                    codeList.Add(LogisticsAPIStruct.GetString(tStr));
+                    codeList.Add(LogisticsAPIStruct.GetString(codeBytes));
                 }
                 return codeList;
             }
@@ -100,19 +100,19 @@ namespace LogisticsBaseCSharp
             {
                 // A new list is built on every read, in the same way as CodeList.
                 areaList = new List<Point[]>();
-                LogisticsAPIStruct.VslbRectAreaArray vslbRAA = (LogisticsAPIStruct.VslbRectAreaArray)Marshal.PtrToStructure(result.resultAreas, typeof(LogisticsAPIStruct.VslbRectAreaArray));
-                for (int i = 0; i < vslbRAA.areaNum; i++)
+                LogisticsAPIStruct.VslbRectAreaArray areaArray = (LogisticsAPIStruct.VslbRectAreaArray)Marshal.PtrToStructure(result.resultAreas, typeof(LogisticsAPIStruct.VslbRectAreaArray));
+                for (int i = 0; i < areaArray.areaNum; i++)
                 {
                     // The float corners are cast to int, which truncates toward zero. For example,
                     // 12.9 becomes 12.
-                    LogisticsAPIStruct.VslbRectArea tRA = vslbRAA.szArea[i];
-                    Point point1 = new Point((int)tRA.szPoint[0].x, (int)tRA.szPoint[0].y);
-                    Point point2 = new Point((int)tRA.szPoint[1].x, (int)tRA.szPoint[1].y);
-                    Point point3 = new Point((int)tRA.szPoint[2].x, (int)tRA.szPoint[2].y);
-                    Point point4 = new Point((int)tRA.szPoint[3].x, (int)tRA.szPoint[3].y);
+                    LogisticsAPIStruct.VslbRectArea rectArea = areaArray.szArea[i];
+                    Point point1 = new Point((int)rectArea.szPoint[0].x, (int)rectArea.szPoint[0].y);
+                    Point point2 = new Point((int)rectArea.szPoint[1].x, (int)rectArea.szPoint[1].y);
+                    Point point3 = new Point((int)rectArea.szPoint[2].x, (int)rectArea.szPoint[2].y);
+                    Point point4 = new Point((int)rectArea.szPoint[3].x, (int)rectArea.szPoint[3].y);
                     // The first corner is repeated as the fifth point, so the array forms a closed
                     // outline when drawn as connected lines.
-                    Point point5 = new Point((int)tRA.szPoint[0].x, (int)tRA.szPoint[0].y);
+                    Point point5 = new Point((int)rectArea.szPoint[0].x, (int)rectArea.szPoint[0].y);
 
                     Point[] area = new Point[] { point1, point2, point3, point4, point5 };
                     areaList.Add(area);
@@ -164,10 +164,10 @@ namespace LogisticsBaseCSharp
                 {
                     return null;
                 }
-                LogisticsAPIStruct.VslbImage tImage = (LogisticsAPIStruct.VslbImage)Marshal.PtrToStructure(result.image, typeof(LogisticsAPIStruct.VslbImage));
+                LogisticsAPIStruct.VslbImage image = (LogisticsAPIStruct.VslbImage)Marshal.PtrToStructure(result.image, typeof(LogisticsAPIStruct.VslbImage));
 
                 // Each read creates a new Bitmap, and the caller must dispose it.
-                Bitmap bmp = new Bitmap(tImage.width, tImage.height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                Bitmap bmp = new Bitmap(image.width, image.height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
                 System.Drawing.Imaging.ColorPalette cp = bmp.Palette;
 
                 // An 8bpp indexed bitmap does not start with a grayscale palette. Mapping each
@@ -177,13 +177,13 @@ namespace LogisticsBaseCSharp
                     cp.Entries[i] = Color.FromArgb(i, i, i);
                 }
                 bmp.Palette = cp;
-                System.Drawing.Imaging.BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, tImage.width, tImage.height), System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                System.Drawing.Imaging.BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, image.width, image.height), System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
 
                 // The native rows are packed, the bitmap's rows are padded to its stride, so each row
                 // of width bytes is copied to its own line. For example, a 100x50 image copies 50 rows.
-                for (int y = 0; y < tImage.height; y++)
+                for (int y = 0; y < image.height; y++)
                 {
-                    LogisticsAPI.CopyMemory(bmpData.Scan0 + y * bmpData.Stride, tImage.ImageData + y * tImage.width, tImage.width);
+                    LogisticsAPI.CopyMemory(bmpData.Scan0 + y * bmpData.Stride, image.ImageData + y * image.width, image.width);
                 }
 
                 bmp.UnlockBits(bmpData);
@@ -216,14 +216,14 @@ namespace LogisticsBaseCSharp
                     return null;
                 }
                 
-                LogisticsAPIStruct.VslbImage tImage = (LogisticsAPIStruct.VslbImage)Marshal.PtrToStructure(result.waybillImage, typeof(LogisticsAPIStruct.VslbImage));
+                LogisticsAPIStruct.VslbImage image = (LogisticsAPIStruct.VslbImage)Marshal.PtrToStructure(result.waybillImage, typeof(LogisticsAPIStruct.VslbImage));
                 // A zero width means no image, as does a zero dataSize.
-                if (tImage.width == 0 || tImage.dataSize == 0)
+                if (image.width == 0 || image.dataSize == 0)
                 {
                     return null;
                 }
              
-                Bitmap bmp = new Bitmap(tImage.width, tImage.height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                Bitmap bmp = new Bitmap(image.width, image.height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
                 System.Drawing.Imaging.ColorPalette cp = bmp.Palette;
 
                 for (int i = 0; i < 256; i++)
@@ -234,23 +234,23 @@ namespace LogisticsBaseCSharp
 
                 
 
-                Rectangle rect = new Rectangle(0, 0, tImage.width, tImage.height);
-                // UserInputBuffer together with WriteOnly makes LockBits use wElement's buffer as
+                Rectangle rect = new Rectangle(0, 0, image.width, image.height);
+                // UserInputBuffer together with WriteOnly makes LockBits use sourceData's buffer as
                 // the source. UnlockBits then copies that native buffer into the bitmap.
                 
                 
 
                 System.Drawing.Imaging.BitmapData bmpData;
-                System.Drawing.Imaging.BitmapData wElement = new System.Drawing.Imaging.BitmapData();
-                wElement.PixelFormat = System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
-                wElement.Height = tImage.height;
-                wElement.Width = tImage.width;
+                System.Drawing.Imaging.BitmapData sourceData = new System.Drawing.Imaging.BitmapData();
+                sourceData.PixelFormat = System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
+                sourceData.Height = image.height;
+                sourceData.Width = image.width;
                 // The stride is set to the width, which treats the native rows as packed with no
                 // padding.
-                wElement.Stride = tImage.width;
-                wElement.Scan0 = tImage.ImageData;
+                sourceData.Stride = image.width;
+                sourceData.Scan0 = image.ImageData;
                
-                bmpData = bmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.WriteOnly | System.Drawing.Imaging.ImageLockMode.UserInputBuffer, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, wElement);
+                bmpData = bmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.WriteOnly | System.Drawing.Imaging.ImageLockMode.UserInputBuffer, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, sourceData);
 
          
                 // The pixels are copied here. The returned Bitmap is new on every read, and the
@@ -311,19 +311,19 @@ namespace LogisticsBaseCSharp
         /// This appends to dstArray.cameraTagsList and never clears it, so reusing the same
         /// dstArray collects duplicate entries. totalCameraNum is overwritten each time.
         /// </summary>
-        public static void CamerasStatusArray(LogisticsAPIStruct.VslbCameraTagsArray _array, ref CameraTagsArray dstArray)
+        public static void CamerasStatusArray(LogisticsAPIStruct.VslbCameraTagsArray srcArray, ref CameraTagsArray dstArray)
         {
-            for (int i = 0; i < _array.tagsNum; ++i)
+            for (int i = 0; i < srcArray.tagsNum; ++i)
             {
-                CameraTags tmpTags = new CameraTags();
-                tmpTags.deviceUserID = LogisticsAPIStruct.GetString(_array.cameraTags[i].deviceUserID);
-                     tmpTags.key = LogisticsAPIStruct.GetString(_array.cameraTags[i].key);
-                     tmpTags.isOnline = _array.cameraTags[i].isOnline == 1;
-                dstArray.cameraTagsList.Add(tmpTags);
+                CameraTags tags = new CameraTags();
+                tags.deviceUserID = LogisticsAPIStruct.GetString(srcArray.cameraTags[i].deviceUserID);
+                     tags.key = LogisticsAPIStruct.GetString(srcArray.cameraTags[i].key);
+                     tags.isOnline = srcArray.cameraTags[i].isOnline == 1;
+                dstArray.cameraTagsList.Add(tags);
             }
             // totalCameraNum comes from the native field, not from the number of entries added
             // above, so the two can differ.
-            dstArray.totalCameraNum = _array.totalCameraNum;
+            dstArray.totalCameraNum = srcArray.totalCameraNum;
         }
     }
     public class CameraTagsArray
@@ -517,12 +517,12 @@ namespace LogisticsBaseCSharp
         /// <returns>相机工作队列对应的JSON数组</returns>
         public string GetCamerasStatus(ref CameraTagsArray cameraTagsArray)
         {
-            LogisticsAPIStruct.VslbCameraTagsArray vslb=new LogisticsAPIStruct.VslbCameraTagsArray();
-            // The camera index is always 0. The native call fills vslb and returns the JSON text,
+            LogisticsAPIStruct.VslbCameraTagsArray nativeTags=new LogisticsAPIStruct.VslbCameraTagsArray();
+            // The camera index is always 0. The native call fills nativeTags and returns the JSON text,
             // which the library keeps, so it is copied here and not freed.
-            string jsonString= Marshal.PtrToStringAnsi(LogisticsAPI.vslbGetWorkCameraKey(m_handle, 0, ref vslb));
+            string jsonString= Marshal.PtrToStringAnsi(LogisticsAPI.vslbGetWorkCameraKey(m_handle, 0, ref nativeTags));
 
-            CStructConvert.CamerasStatusArray(vslb, ref cameraTagsArray);
+            CStructConvert.CamerasStatusArray(nativeTags, ref cameraTagsArray);
             return jsonString;
         }
 
