@@ -144,11 +144,9 @@ namespace LogisticsBaseCSharp
                 // "no volume" from a measurement of all zeros.
                 if (result.volumeInfo == IntPtr.Zero)
                 {
-                    LogisticsAPIStruct.VslbVolumeInfo volumeInfo = new LogisticsAPIStruct.VslbVolumeInfo();
-                    return volumeInfo;
+                    return new LogisticsAPIStruct.VslbVolumeInfo();
                 }
-                LogisticsAPIStruct.VslbVolumeInfo vsvo = (LogisticsAPIStruct.VslbVolumeInfo)Marshal.PtrToStructure(result.volumeInfo, typeof(LogisticsAPIStruct.VslbVolumeInfo));
-                return vsvo;
+                return (LogisticsAPIStruct.VslbVolumeInfo)Marshal.PtrToStructure(result.volumeInfo, typeof(LogisticsAPIStruct.VslbVolumeInfo));
             }
         }
 
