@@ -655,12 +655,12 @@ namespace LogisticsBaseCSharp
         /// <summary>
         /// 相机断线回调
         /// </summary>
-        /// <param name="cameraKey">相机ID</param>
-        private void CameraDisconnectCallBack(LogisticsAPIStruct.VslbCameraTags cameraKey)
+        /// <param name="cameraTag">相机ID</param>
+        private void CameraDisconnectCallBack(LogisticsAPIStruct.VslbCameraTags cameraTag)
         {
             // The camera tags arrive by value, and CameraStatusArgs converts them to strings right
             // away.
-            CameraDisconnectEventHandler?.Invoke(this, new CameraStatusArgs(cameraKey));
+            CameraDisconnectEventHandler?.Invoke(this, new CameraStatusArgs(cameraTag));
         }
 
         /// <summary>
