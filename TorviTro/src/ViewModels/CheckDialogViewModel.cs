@@ -133,11 +133,11 @@ namespace TorviTro.ViewModels
                 while (_watch)
                 {
                     // Tuple order is (expected value, live reading, unit).
-                    var (s1, s2, s3) = _plan.Watch();
+                    var (standard, realtime, unit) = _plan.Watch();
                     // 实时显示
-                    StandardValue = s1;
-                    RealtimeValue = s2;
-                    ValueUnit = s3;
+                    StandardValue = standard;
+                    RealtimeValue = realtime;
+                    ValueUnit = unit;
                 }
             });
         }
