@@ -145,13 +145,13 @@ namespace TorviTro.Check.Plans
                 }
                 // Each side is compared on its own. With the defaults 10 and 0.01, 10.005 x 9.995
                 // x 10 passes. & evaluates all three comparisons. A side that is not a number fails.
-                var value = double.TryParse(barcode.Length, NumberStyles.Float, CultureInfo.InvariantCulture, out var length)
+                var passed = double.TryParse(barcode.Length, NumberStyles.Float, CultureInfo.InvariantCulture, out var length)
                     & double.TryParse(barcode.Width, NumberStyles.Float, CultureInfo.InvariantCulture, out var width)
                     & double.TryParse(barcode.Height, NumberStyles.Float, CultureInfo.InvariantCulture, out var height);
-                value = value & Math.Abs(length - CheckConfigParam.ValidLengthValue) < CheckConfigParam.ValidVolumnThreshold;
-                value = value & Math.Abs(width - CheckConfigParam.ValidWidthValue) < CheckConfigParam.ValidVolumnThreshold;
-                value = value & Math.Abs(height - CheckConfigParam.ValidHeightValue) < CheckConfigParam.ValidVolumnThreshold;
-                return value;
+                passed = passed & Math.Abs(length - CheckConfigParam.ValidLengthValue) < CheckConfigParam.ValidVolumnThreshold;
+                passed = passed & Math.Abs(width - CheckConfigParam.ValidWidthValue) < CheckConfigParam.ValidVolumnThreshold;
+                passed = passed & Math.Abs(height - CheckConfigParam.ValidHeightValue) < CheckConfigParam.ValidVolumnThreshold;
+                return passed;
             }
         }
 
