@@ -70,33 +70,33 @@ namespace TorviTro.Check.Plans
         private async Task<bool> CheckStep(int i, Action<int, int, string> func)
         {
             bool result = false;
-            var index = (i + 1).ToString();
-            func?.Invoke(i, 0, $"正在准备第 {index} 次校验");
+            var round = (i + 1).ToString();
+            func?.Invoke(i, 0, $"正在准备第 {round} 次校验");
             await Task.Delay(1000);
 
             // 检验重量
             result = CheckWeight();
             if (result)
             {
-                func?.Invoke(i, 1, $"重量第 {index} 次校验成功， 即将开始体积第 {index} 次校验");
+                func?.Invoke(i, 1, $"重量第 {round} 次校验成功， 即将开始体积第 {round} 次校验");
             }
             else
             {
-                func?.Invoke(i, -2, $"重量第 {index} 次校验失败");
+                func?.Invoke(i, -2, $"重量第 {round} 次校验失败");
                 return result;
             }
             // 检验体积
             result = CheckVolume();
             if (result)
             {
-                func?.Invoke(i, 1, $"体积第 {index} 次校验成功， 即将开始下一步");
+                func?.Invoke(i, 1, $"体积第 {round} 次校验成功， 即将开始下一步");
             }
             else
             {
-                func?.Invoke(i, -2, $"体积第 {index} 次校验失败");
+                func?.Invoke(i, -2, $"体积第 {round} 次校验失败");
                 return result;
             }
-            func?.Invoke(i, 1, $"第 {index} 次校验成功： 合格");
+            func?.Invoke(i, 1, $"第 {round} 次校验成功： 合格");
             await Task.Delay(1000);
             return result;
         }
