@@ -23,7 +23,7 @@ namespace TorviTro.Login.ViewModels
         private bool _rememberMe;
         private bool _autoLogin;
         private readonly IRegionManager _region;
-        private readonly ILoginService _messageService;
+        private readonly ILoginService _loginService;
 
         private readonly IDialogService _dialogService;
         public string Username
@@ -58,10 +58,10 @@ namespace TorviTro.Login.ViewModels
         public DelegateCommand EnterKeyCommand =>
             _enterKeyCommand ??= new DelegateCommand(OnEnterKeyCommand);
 
-        public PanelLoginViewModel(IRegionManager regionManager, ILoginService messageService, IDialogService dialogService)
+        public PanelLoginViewModel(IRegionManager regionManager, ILoginService loginService, IDialogService dialogService)
         {
             _region = regionManager;
-            _messageService = messageService;
+            _loginService = loginService;
             _dialogService = dialogService;
             Register();
         }
@@ -178,7 +178,7 @@ namespace TorviTro.Login.ViewModels
             }
             // A true result only means the request went out. Navigation happens later in
             // OnLoginEvent, when "LoginEvent" arrives with true.
-            if (_messageService.Login(Username, Password))
+            if (_loginService.Login(Username, Password))
             {
                 return;
             }
