@@ -22,7 +22,7 @@ namespace TorviTro.Login.ViewModels
         private string _password;
         private bool _rememberMe;
         private bool _autoLogin;
-        private readonly IRegionManager _region;
+        private readonly IRegionManager _regionManager;
         private readonly ILoginService _loginService;
 
         private readonly IDialogService _dialogService;
@@ -60,7 +60,7 @@ namespace TorviTro.Login.ViewModels
 
         public PanelLoginViewModel(IRegionManager regionManager, ILoginService loginService, IDialogService dialogService)
         {
-            _region = regionManager;
+            _regionManager = regionManager;
             _loginService = loginService;
             _dialogService = dialogService;
             Register();
@@ -154,7 +154,7 @@ namespace TorviTro.Login.ViewModels
                     {
                         { "Username", Username }
                     };
-                    _region.RequestNavigate(RegionNames.ContentRegion, "PanelMain", parameters);
+                    _regionManager.RequestNavigate(RegionNames.ContentRegion, "PanelMain", parameters);
                 }
                 else
                 {
