@@ -141,12 +141,12 @@ namespace TorviTro.Login.ViewModels
         }
 
         #region 响应广播
-        public void OnLoginEvent(bool flag)
+        public void OnLoginEvent(bool success)
         {
             // Called from the broadcast, so region and dialog work is moved onto the UI thread.
             Execute.OnUiThread(() =>
             {
-                if (flag)
+                if (success)
                 {
                     DoCheckRememberMe();
                     DoCheckAutoLogin();
