@@ -182,8 +182,8 @@ namespace TorviTro.Login.ViewModels
             {
                 return;
             }
-            var msg2 = "登陆失败, 请检查用户名密码是否正确";
-            _dialogService.ShowDialog("AlertDialog", new DialogParameters("msg=" + msg2 + "&btn=1"), _ => { });
+            var failedMsg = "登陆失败, 请检查用户名密码是否正确";
+            _dialogService.ShowDialog("AlertDialog", new DialogParameters("msg=" + failedMsg + "&btn=1"), _ => { });
         }
         /// <summary>
         /// The Enter key follows the same path as the login button.
