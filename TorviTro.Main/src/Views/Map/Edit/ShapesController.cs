@@ -133,11 +133,11 @@ namespace TorviTro.Main.Views.Map.Edit
         {
             // ToArray takes a snapshot, because the loop removes entries from View.Selection. A
             // lazy query over the selection would change while it is being enumerated.
-            var grays = View.Selection.Items.OfType<Node>().Where(item => item.IsGroup && item.ParentNode == null).ToArray();
-            SelectTool.UnGroup(grays);
-            foreach (var gray in grays)
+            var groupNodes = View.Selection.Items.OfType<Node>().Where(item => item.IsGroup && item.ParentNode == null).ToArray();
+            SelectTool.UnGroup(groupNodes);
+            foreach (var groupNode in groupNodes)
             {
-                foreach (Node node in gray.ChildrenNodes)
+                foreach (Node node in groupNode.ChildrenNodes)
                 {
                     var shapeBase = node.ModelElement as ShapeBase;
                     if (shapeBase != null)
@@ -145,12 +145,12 @@ namespace TorviTro.Main.Views.Map.Edit
                         shapeBase.Group = null;
                     }
                 }
-                View.Selection.Remove(gray);
-                View.Children.Remove(gray);
+                View.Selection.Remove(groupNode);
+                View.Children.Remove(groupNode);
 
                 // If ModelElement is not a GroupBean, the argument is null and Remove changes
                 // nothing.
-                Groups.Remove(gray.ModelElement as GroupBean);
+                Groups.Remove(groupNode.ModelElement as GroupBean);
             }
         }
 
@@ -276,20 +276,20 @@ namespace TorviTro.Main.Views.Map.Edit
                             nodeList.Add(node);
                         }
                     }
-                    var grayNode = SelectTool.Group(nodeList);
-                    if (grayNode != null)
+                    var groupNode = SelectTool.Group(nodeList);
+                    if (groupNode != null)
                     {
                         // The loaded group keeps its saved size instead of the size
                         // SelectTool.Group computed.
-                        grayNode.Width = groupBean.Size.Width;
-                        grayNode.Height = groupBean.Size.Height;
+                        groupNode.Width = groupBean.Size.Width;
+                        groupNode.Height = groupBean.Size.Height;
 
-                        grayNode.Name = groupBean.Name;
-                        grayNode.ModelElement = groupBean;
+                        groupNode.Name = groupBean.Name;
+                        groupNode.ModelElement = groupBean;
 
-                        View.Children.Add(grayNode);
+                        View.Children.Add(groupNode);
 
-                        foreach (Node child in grayNode.ChildrenNodes)
+                        foreach (Node child in groupNode.ChildrenNodes)
                         {
                             var shapeBase = child.ModelElement as ShapeBase;
                             if (shapeBase != null)
@@ -427,18 +427,18 @@ namespace TorviTro.Main.Views.Map.Edit
                     nodeList.Add(node);
                 }
             }
-            var grayNode = SelectTool.Group(nodeList);
-            if (grayNode != null)
+            var groupNode = SelectTool.Group(nodeList);
+            if (groupNode != null)
             {
-                grayNode.Name = group.Name;
-                grayNode.Width = group.Size.Width;
-                grayNode.Height = group.Size.Height;
-                View.Children.Add(grayNode);
+                groupNode.Name = group.Name;
+                groupNode.Width = group.Size.Width;
+                groupNode.Height = group.Size.Height;
+                View.Children.Add(groupNode);
 
                 // CreateGroup takes its location from the rebuilt node and its size from the
                 // model.
-                group.Location = new Point(Canvas.GetLeft(grayNode), Canvas.GetTop(grayNode));
-                grayNode.ModelElement = group;
+                group.Location = new Point(Canvas.GetLeft(groupNode), Canvas.GetTop(groupNode));
+                groupNode.ModelElement = group;
             }
         }
 
