@@ -41,8 +41,8 @@ namespace TorviTro.Main.Views.Map.Edit
             // The command parameter's ToString() must exactly match a MapButtonOperaType name,
             // since Enum.Parse is case-sensitive here. Any other text throws ArgumentException,
             // and a null parameter throws NullReferenceException.
-            MapButtonOperaType opra = (MapButtonOperaType)Enum.Parse(typeof(MapButtonOperaType), obj.ToString());
-            switch (opra)
+            MapButtonOperaType operaType = (MapButtonOperaType)Enum.Parse(typeof(MapButtonOperaType), obj.ToString());
+            switch (operaType)
             {
                 case MapButtonOperaType.New:
                     // An empty canvas is left as it is. Otherwise the map is cleared only if the
@@ -81,14 +81,14 @@ namespace TorviTro.Main.Views.Map.Edit
                     // of the map view.
                     var panelPreview = new PanelPreview();
                     panelPreview.InitView(_controller.Shapes);
-                    HandyControl.Controls.PopupWindow p = new HandyControl.Controls.PopupWindow() { PopupElement = panelPreview, WindowStartupLocation = WindowStartupLocation.CenterScreen, 
+                    HandyControl.Controls.PopupWindow previewWindow = new HandyControl.Controls.PopupWindow() { PopupElement = panelPreview, WindowStartupLocation = WindowStartupLocation.CenterScreen, 
                         AllowsTransparency=true,WindowStyle= WindowStyle.None,
                         //没有得到binding，使用静态大小
                         MinWidth=595,MinHeight=842,Title="预览"
                     };
                   
                     // Show() is non-modal, so editing can continue while the preview is open.
-                    p.Show();
+                    previewWindow.Show();
                     break;
                 case MapButtonOperaType.Clear:
                     _controller.Clear();

@@ -337,10 +337,10 @@ namespace TorviTro.Main.Views.Map.Edit
             {
                 return index;
             }
-            var temp = int.Parse(array[array.Length - 1]);
-            if (temp >= index)
+            var suffix = int.Parse(array[array.Length - 1]);
+            if (suffix >= index)
             {
-                index = temp + 1;
+                index = suffix + 1;
             }
 
             return index;
@@ -667,7 +667,7 @@ namespace TorviTro.Main.Views.Map.Edit
 
         private void Move(Key key)
         {
-            var isDelete = false;
+            var isMoved = false;
             foreach (var selectItem in View.Selection.Select(p => p.ModelElement))
             {
                 if (selectItem is GroupBean || !(selectItem is ShapeBase select && select.Group == null))
@@ -691,10 +691,10 @@ namespace TorviTro.Main.Views.Map.Edit
                         shape.Location += new Vector(1, 0);
                         break;
                 }
-                isDelete = true;
+                isMoved = true;
             }
 
-            if (isDelete)
+            if (isMoved)
             {
                 foreach (var shape in Shapes) UpdateUiElement(shape);
             }

@@ -26,9 +26,9 @@ namespace TorviTro.Main.Views.Map.Show
         /// </summary>
         public void InitView(List<ShapeBase> data)
         {
-            PreviewController adapter = new PreviewController(MvPreview);
-            MvPreview.Controller = adapter;
-            adapter.LoadDataToView(data);
+            PreviewController controller = new PreviewController(MvPreview);
+            MvPreview.Controller = controller;
+            controller.LoadDataToView(data);
         }
     }
 }

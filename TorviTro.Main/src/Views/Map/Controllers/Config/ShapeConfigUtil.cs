@@ -78,7 +78,7 @@ namespace TorviTro.Main.Views.Map.Controllers.Config
                     Size = new Size(width, height),
                     Location = new Point(x + BlockBean.Offset.X, y + BlockBean.Offset.Y),
                     TextDirection = Enum.TryParse(direction, out Dock result) ? result : Dock.Top,
-                    Block = Enum.TryParse(type, out BlockType res2) ? res2 : BlockType.Text,
+                    Block = Enum.TryParse(type, out BlockType blockType) ? blockType : BlockType.Text,
                     Color = GetColorByString(color),
                     FontSize = fontSize
                 };
