@@ -65,8 +65,7 @@ namespace TorviTro.Main.Views
             MapProperties.PropertiesChangedHandler += delegate(object sender, ErrorArgs args)
             {
                 if (!args.HasError) return;
-                ErrorArgs errorArgs = (ErrorArgs) args;
-                foreach (ValidationError error in errorArgs.Errors)
+                foreach (ValidationError error in args.Errors)
                 {
                     Growl.Error("校验失败："+error.ErrorContent);
                 }
@@ -97,8 +96,7 @@ namespace TorviTro.Main.Views
                 {
                     // The payload's string form must name a MapOperaType member, or Enum.Parse
                     // throws inside the handler; a null payload throws too.
-                    MapOperaType currentOperator = (MapOperaType) System.Enum.Parse(typeof(MapOperaType), obj.ToString());
-                    _currentOperator = currentOperator;
+                    _currentOperator = (MapOperaType) System.Enum.Parse(typeof(MapOperaType), obj.ToString());
                     switch (_currentOperator)
                     {
                         // 图形选择模式

@@ -497,19 +497,16 @@ namespace TorviTro.Main.Views.Map.Edit
             // NameList only in that case, and only once.
             if (item == null)
             {
-                var node = new Node
+                item = new Node
                 {
                     Name = shape.Name
                 };
-                item = node;
 
                 if (!NameList.Contains(shape.Name)) NameList.Add(shape.Name);
 
                 var blockBean = shape as BlockBean;
                 if (blockBean != null)
                 {
-                    var height = shape.Size.Height;
-
                     var port = new RectPort();
                     port.IsCreateLink(false, false, false, false);
                     port.Width = shape.Size.Width;
