@@ -20,11 +20,11 @@ namespace TorviTro.Main.Views.Table
 
         public TablePrintConfig()
         {
-            InitTrashTypes();
+            InitYesOrNo();
             Init();
         }
 
-        private void InitTrashTypes()
+        private void InitYesOrNo()
         {
             // Options for the enable flag: "0" is disabled and "1" is enabled, plus an entry
             // labelled as all.
