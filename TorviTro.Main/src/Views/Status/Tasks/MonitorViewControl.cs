@@ -167,12 +167,12 @@ namespace TorviTro.Main.Views.Status.Tasks
             // properties then keep their previous lists.
             foreach (var json in drives)
             {
-                JObject jObject2 = (JObject)json;
+                JObject drive = (JObject)json;
                 // 获取使用率
-                string name = JsonContentTools.Instance.GetElement("Name", jObject2);
-                string type = JsonContentTools.Instance.GetElement("Type", jObject2);
-                string use = JsonContentTools.Instance.GetElement("Use", jObject2);
-                string ratio = JsonContentTools.Instance.GetElement("Ratio", jObject2);
+                string name = JsonContentTools.Instance.GetElement("Name", drive);
+                string type = JsonContentTools.Instance.GetElement("Type", drive);
+                string use = JsonContentTools.Instance.GetElement("Use", drive);
+                string ratio = JsonContentTools.Instance.GetElement("Ratio", drive);
 
                 // "45%" becomes 45.0. Like the loads, a non-numeric ratio throws here.
                 drivers.Add(new BeanDriver(0,name, type, use,double.Parse(ratio.Replace("%",""))));
@@ -184,12 +184,12 @@ namespace TorviTro.Main.Views.Status.Tasks
             List<BeanDisk> diskList = new List<BeanDisk>();
             foreach (var json in disks)
             {
-                JObject jObject2 = (JObject)json;
+                JObject disk = (JObject)json;
                 // 获取使用率
-                string name = JsonContentTools.Instance.GetElement("Name", jObject2);
-                string reads = JsonContentTools.Instance.GetElement("Reads", jObject2);
-                string writes = JsonContentTools.Instance.GetElement("Writes", jObject2);
-                string size = JsonContentTools.Instance.GetElement("Size", jObject2);
+                string name = JsonContentTools.Instance.GetElement("Name", disk);
+                string reads = JsonContentTools.Instance.GetElement("Reads", disk);
+                string writes = JsonContentTools.Instance.GetElement("Writes", disk);
+                string size = JsonContentTools.Instance.GetElement("Size", disk);
 
                 // Backslashes are removed from disk names, e.g. C:\ becomes C:.
                 diskList.Add(new BeanDisk(0,name.Replace("\\",""), reads,writes,size));
