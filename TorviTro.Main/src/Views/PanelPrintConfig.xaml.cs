@@ -17,8 +17,7 @@ namespace TorviTro.Main.Views
         /// </summary>
         private void Init()
         {
-            Grid currentContainer = PanelContent;
-            currentContainer.Children.Add(new TablePrintConfig().GetUserControl());
+            PanelContent.Children.Add(new TablePrintConfig().GetUserControl());
         }
     }
 }

@@ -17,8 +17,7 @@ namespace TorviTro.Main.Views
         /// </summary>
         private void Init()
         {
-            Grid currentContainer = PanelContent;
-            currentContainer.Children.Add(new TablePrintTask().GetUserControl());
+            PanelContent.Children.Add(new TablePrintTask().GetUserControl());
         }
     }
 }
