@@ -127,9 +127,7 @@ namespace TorviTro.Ui.Excel
                     }
 
                     successCount++;
-                    int num = (int) (i % rowsPerSheet);
-                    IRow row = sheet.CreateRow(num + 1);
-                    row = sheet.CreateRow(num + 1);
+                    IRow row = sheet.CreateRow((int) (i % rowsPerSheet) + 1);
                     int columnIndex = 0;
                     foreach (string param in filter.Keys)
                     {
