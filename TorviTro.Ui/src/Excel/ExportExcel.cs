@@ -164,21 +164,21 @@ namespace TorviTro.Ui.Excel
                         {
                             // Int, float, double and bool keep their cell types; anything else is
                             // written as text, and a null value leaves the cell empty.
-                            if (paramValue is int v)
+                            if (paramValue is int intValue)
                             {
-                                dataCell.SetCellValue(v);
+                                dataCell.SetCellValue(intValue);
                             }
-                            else if (paramValue is float f)
+                            else if (paramValue is float floatValue)
                             {
-                                dataCell.SetCellValue(f);
+                                dataCell.SetCellValue(floatValue);
                             }
-                            else if (paramValue is double v1)
+                            else if (paramValue is double doubleValue)
                             {
-                                dataCell.SetCellValue(v1);
+                                dataCell.SetCellValue(doubleValue);
                             }
-                            else if (paramValue is bool b)
+                            else if (paramValue is bool boolValue)
                             {
-                                dataCell.SetCellValue(b);
+                                dataCell.SetCellValue(boolValue);
                             }
                             else
                             {
