@@ -105,7 +105,7 @@ namespace TorviTro.Ui.Print.Render
             TableTemplate table = doc.GetBlock("Table") as TableTemplate;
 
             // Data rows start at index 1 because row 0 holds the titles that Create wrote.
-            int gind = 1;
+            int rowIndex = 1;
             //遍历列表填充表格
             foreach (Dictionary<string, object> dic in (List<Dictionary<string, object>>)data)
             {
@@ -117,15 +117,15 @@ namespace TorviTro.Ui.Print.Render
                         // in that row stay under their headers.
                         if (dic.ContainsKey(param.FieldName))
                         {
-                            table?.CreateCell(gind, dic[param.FieldName]?.ToString() ?? string.Empty);
+                            table?.CreateCell(rowIndex, dic[param.FieldName]?.ToString() ?? string.Empty);
                         }
                         else
                         {
-                            table?.CreateCell(gind, string.Empty);
+                            table?.CreateCell(rowIndex, string.Empty);
                         }
                     }
                 }
-                gind++;
+                rowIndex++;
             }
         }
     }
