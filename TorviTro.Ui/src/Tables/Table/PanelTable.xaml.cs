@@ -509,17 +509,17 @@ namespace TorviTro.Ui.Tables.Table
         private void CreateListbox(string name, Dictionary<string, ComboBoxItemBean> list, int selectIndex, int layer,
             string title, string placeholder)
         {
-            PanelComboBox panelComboBox1 = new PanelComboBox
+            PanelComboBox panelComboBox = new PanelComboBox
             {
                 Name = name,
                 MinWidth = 80
             };
 
-            panelComboBox1.InitComBoBox(list, selectIndex);
-            TitleElement.SetTitle(panelComboBox1, title);
-            TitleElement.SetTitlePlacement(panelComboBox1, TitlePlacementType.Left);
-            InfoElement.SetPlaceholder(panelComboBox1, placeholder);
-            CreateUserControl(name, panelComboBox1, layer);
+            panelComboBox.InitComBoBox(list, selectIndex);
+            TitleElement.SetTitle(panelComboBox, title);
+            TitleElement.SetTitlePlacement(panelComboBox, TitlePlacementType.Left);
+            InfoElement.SetPlaceholder(panelComboBox, placeholder);
+            CreateUserControl(name, panelComboBox, layer);
         }
 
         public void CreateConditionField(string name, string text, UIElement element, string title, string placeholder)
