@@ -84,9 +84,7 @@ namespace TorviTro.Ui.Log
         /// </summary>
         private void LogMessageEventHandler(object sender, EargsLogMessage args)
         {
-            string key = args.Key;
-            string msg = args.Message;
-            DisplayLogs(key, msg);
+            DisplayLogs(args.Key, args.Message);
         }
 
         /// <summary>

@@ -193,8 +193,7 @@ namespace TorviTro.Ui.Tables.Table
 
                     break;
                 case ColumnType.Link:
-                    string name = field.ColumnName;
-                    var linkColumn = PdgTable.CreateLinkByTemplate(key, name, field);
+                    var linkColumn = PdgTable.CreateLinkByTemplate(key, field.ColumnName, field);
                     if (key == "id")
                     {
                         linkColumn.IsReadOnly = true;
