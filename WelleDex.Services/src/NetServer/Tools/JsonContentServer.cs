@@ -94,7 +94,7 @@ namespace WelleDex.Services.NetServer.Tools
             if (_netServer == null || handler == null) return;
             _netServer.ChannelActiveEvent += handler;
         }
-        public void AddInActionEvent(EventHandler<EargsChannelInActive> handler)
+        public void AddInActiveEvent(EventHandler<EargsChannelInActive> handler)
         {
             if (_netServer == null || handler == null) return;
             _netServer.ChannelInActiveEvent += handler;
