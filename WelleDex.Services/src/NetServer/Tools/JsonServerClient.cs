@@ -28,8 +28,7 @@ namespace WelleDex.Services.NetServer.Tools
             _channel = channel;
             try
             {
-                var ip = channel.RemoteAddress;
-                var remoteAddress = (IPEndPoint)ip;
+                var remoteAddress = (IPEndPoint)channel.RemoteAddress;
                 var ipAddress = remoteAddress.Address.MapToIPv4();
                 ServerIp = ipAddress.ToString();
                 ServerPort = remoteAddress.Port;
