@@ -9,15 +9,15 @@ using WelleDex.Common.Net;
 namespace WelleDex.Services.NetServer.Tools
 {
     /// <summary>
-    /// One accepted connection on the server side. ServerIp and ServerPort hold the remote endpoint
+    /// One accepted connection on the server side. ClientIp and ClientPort hold the remote endpoint
     /// of that connection.
     /// </summary>
     public class JsonServerClient : NetChannel
     {
         #region Data
         private readonly IChannel _channel;
-        public string ServerIp { get; }
-        public int ServerPort { get; }
+        public string ClientIp { get; }
+        public int ClientPort { get; }
         public string IsConnect => IsConnected() ? "已连接" : "断开";
         #endregion
 
@@ -30,14 +30,14 @@ namespace WelleDex.Services.NetServer.Tools
             {
                 var remoteAddress = (IPEndPoint)channel.RemoteAddress;
                 var ipAddress = remoteAddress.Address.MapToIPv4();
-                ServerIp = ipAddress.ToString();
-                ServerPort = remoteAddress.Port;
+                ClientIp = ipAddress.ToString();
+                ClientPort = remoteAddress.Port;
             }
             catch (Exception)
             {
                 // Used when RemoteAddress is not an IPEndPoint or cannot be read.
-                ServerIp = "0.0.0.0";
-                ServerPort = 0;
+                ClientIp = "0.0.0.0";
+                ClientPort = 0;
             }
         }
 
