@@ -1,4 +1,3 @@
-using System.Windows.Controls;
 using TorviTro.Main.Views.Table;
 
 namespace TorviTro.Main.Views
