@@ -13,7 +13,7 @@ namespace TorviTro.Ui.Tables.Http
         {
             // A null input yields null instead of an exception, so callers must handle a null
             // list.
-            return param == null ? null : JsonUtil.CovertDataByObject<List<Dictionary<string, object>>>(param);
+            return param == null ? null : JsonUtil.ConvertDataByObject<List<Dictionary<string, object>>>(param);
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace TorviTro.Ui.Tables.Http
         public static PageBean? GetPageBean(object? param)
         {
             // A null input yields null, matching GetListMap.
-            return param == null ? null : JsonUtil.CovertDataByObject<PageBean>(param);
+            return param == null ? null : JsonUtil.ConvertDataByObject<PageBean>(param);
         }
 
         /// <summary>
